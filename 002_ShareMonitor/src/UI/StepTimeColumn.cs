@@ -1,0 +1,124 @@
+using System;
+
+using System.Windows.Forms;
+using System.Drawing;
+
+namespace ShareMonitor.UI
+{
+  /// <summary>
+  /// Column whose cell template must be a StepTimeCell; the setter rejects other cell types.
+  /// </summary>
+  public class StepTimeColumn : DataGridViewColumn
+  {
+    StepTimeCell cell = new StepTimeCell();
+
+    public StepTimeColumn()
+      : base(new StepTimeCell())
+    {
+    }
+
+    public override DataGridViewCell CellTemplate
+    {
+      get
+      {
+        return base.CellTemplate;
+      }
+      set
+      {
+        // Ensure that the cell used for the template is a StepTimeCell.
+        if ((value != null) &&
+            !value.GetType().IsAssignableFrom(typeof(StepTimeCell)))
+        {
+          throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");
+        }
+        base.CellTemplate = value;
+      }
+    }
+  }
+
+  /// <summary>
+  /// Cell that shows a step time. The background and border are painted before base.Paint.
+  /// </summary>
+  public class StepTimeCell : DataGridViewCell
+  {
+    /// <summary>
+    /// The picture box contained in this cell
+    /// <summary>
+    PictureBox m_pictureBox;
+
+    public Boolean IsDisplayWaiting
+    {
+      set
+      {
+        m_isDisplayWaiting = value;
+      }
+      get
+      {
+        return m_isDisplayWaiting;
+      }
+    }
+
+    Boolean m_isDisplayWaiting = false;
+
+    public StepTimeCell()
+      : base()
+    {
+      // The cell starts with 0 as its value, matching the int formatted value type.
+      this.Value = int.Parse("0");
+      m_pictureBox = new PictureBox();
+    }
+
+    /// <summary>
+    /// override the clone function
+    /// <summary>
+    public override object Clone()
+    {
+      StepTimeCell progressCell;
+      Type type = this.GetType();
+      if (type == (new StepTimeCell()).GetType())
+        progressCell = new StepTimeCell();
+      else
+        progressCell = (StepTimeCell)Activator.CreateInstance(type);
+      base.Clone();
+      return progressCell;
+    }
+
+    /// <summary>
+    /// override the formattedValueType, we should implement the formatting of individual cell
+    /// <summary>
+    public override Type FormattedValueType
+    {
+      get
+      {
+        return typeof(int);
+      }
+    }
+
+    /// <summary>
+    /// override the paint function, we should implement the painting of individual cell
+    /// <summary>
+    protected override void Paint(System.Drawing.Graphics graphics, System.Drawing.Rectangle clipBounds, System.Drawing.Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
+    {
+      graphics.FillRectangle(new SolidBrush(cellStyle.BackColor), cellBounds);
+
+      PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
+
+      string time = String.Empty;
+      try
+      {
+        // A non-string formatted value makes the cast throw, and time stays empty. A null
+        // formatted value yields null.
+        time = (string)(formattedValue);
+      }
+      catch (Exception) { }
+
+      Size txtSize = MeasureTextSize(graphics, time,
+                                     cellStyle.Font, TextFormatFlags.Default);
+
+      StringFormat stepTimeFormat = new StringFormat();
+      stepTimeFormat.Trimming = StringTrimming.EllipsisWord;
+
+      base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
+    }
+  }
+}
