@@ -4,7 +4,6 @@ using System.Threading;
 using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using ShareMonitor.Files;
-using ShareMonitor.Options;
 using ShareMonitor.Properties;
 
 namespace ShareMonitor.Data
@@ -102,9 +101,9 @@ namespace ShareMonitor.Data
                 {
                     if (string.Empty != m.Groups["open"].Value)
                     {
-                        // The percent is 100 only on an end tag, so an end-tagged open is Idle and
-                        // a start-tagged one is Opening.
-                        m_status = m_percent > 0 ? CAStatus.Idle : CAStatus.Opening;
+                        // The percent is 100 only on an end tag, so an end-tagged open is Completed and
+                        // a start-tagged one is OpeningFile.
+                        m_status = m_percent > 0 ? CAStatus.Completed : CAStatus.OpeningFile;
                         m_action = CAAction.Open;
                         m_stageTime = DateTime.Now;
                         break;
@@ -148,7 +147,7 @@ namespace ShareMonitor.Data
                     Match m = matches[i];
                     if (string.Empty != m.Groups["rels"].Value)
                     {
-                        m_status = m.Groups["rels"].Value.Contains("Read") ? CAStatus.Reading : CAStatus.ReloadingLatest;
+                        m_status = m.Groups["rels"].Value.Contains("Read") ? CAStatus.Updating : CAStatus.ReloadingLatest;
                         m_stageTime = DateTime.Now;
                         break;
                     }
@@ -166,7 +165,7 @@ namespace ShareMonitor.Data
                     }
                     else if (string.Empty != m.Groups["pair"].Value)
                     {
-                        m_status = Content.Contains("pairC") ? CAStatus.Pairing : CAStatus.Updating;
+                        m_status = Content.Contains("pairC") ? CAStatus.PairCentral : CAStatus.Updating;
                         m_stageTime = DateTime.Now;
                         m_hasStcPair = true;
                     }
@@ -174,7 +173,7 @@ namespace ShareMonitor.Data
                     {
                         // A bare "STC" start line leaves the status at its default, which
                         // UpdateFromList treats as "take the earlier record's status".
-                        m_status = m_percent > 0 ? CAStatus.Idle : default(CAStatus);
+                        m_status = m_percent > 0 ? CAStatus.Completed : default(CAStatus);
                     }
                     else
                         m_action = CAAction.Unknown;
@@ -191,7 +190,7 @@ namespace ShareMonitor.Data
                     if (string.Empty != m.Groups["rls"].Value)
                     {
                         m_rlStay = -1;
-                        m_status = m.Groups["rls"].Value.Contains("Read") ? CAStatus.Reading : CAStatus.ReloadingLatest;
+                        m_status = m.Groups["rls"].Value.Contains("Read") ? CAStatus.Updating : CAStatus.ReloadingLatest;
                         m_stageTime = DateTime.Now;
                         break;
                     }

@@ -1,5 +1,6 @@
 namespace ShareMonitor.Data;
 
+using System;
 using System.Text.RegularExpressions;
 
 /// <summary>

@@ -255,7 +255,7 @@ namespace ShareMonitor.Files
             }
 
             CentralAccess access = new CentralAccess(str);
-            if (CentralAction.None != access.Action)
+            if (CAAction.Unknown != access.Action)
             {
                 // An access that updates an existing entry is not added again.
                 if (!access.UpdateFromList(m_centralAccess, true))

@@ -1,5 +1,6 @@
 namespace ShareMonitor.Performance;
 
+using System;
 using System.Net.NetworkInformation;
 
 public delegate void PingCompletedEventHandler(object sender, EventArgs e);

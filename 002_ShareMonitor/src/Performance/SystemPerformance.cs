@@ -115,7 +115,7 @@ namespace ShareMonitor.Performance
                     Resources.Disconnect,
                     detail);
                 netError.IsNotice = false;
-                netError.Type = CommonSetting.HasTabPage ? AlertType.NetSharing : AlertType.NetMemberShip;
+                netError.Type = CommonSetting.HasTabPage ? AlertType.DisNetworkHasPage : AlertType.DisNetworkNoPage;
                 netError.Status = RecordStatus.New;
 
                 //Check net

@@ -1199,8 +1199,8 @@ namespace ShareMonitor.UI
 
                 case CAAction.RL:
                     {
-                        // A pending reload is not counted until it leaves the Pending state.
-                        if (!m_rlSessionUidList.Contains(centralAccess.UId) && (CAStatus.Pending != centralAccess.Status))
+                        // A pending reload is not counted until it leaves the Waiting state.
+                        if (!m_rlSessionUidList.Contains(centralAccess.UId) && (CAStatus.Waiting != centralAccess.Status))
                         {
                             m_rlSessionUidList.Add(centralAccess.UId);
                             m_numberRL++;

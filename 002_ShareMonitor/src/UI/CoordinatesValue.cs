@@ -1,5 +1,6 @@
 namespace ShareMonitor.UI;
 
+using System;
 using System.Timers;
 using System.Drawing.Drawing2D;
 using ShareMonitor.Data;

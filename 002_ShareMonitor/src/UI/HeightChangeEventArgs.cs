@@ -1,6 +1,5 @@
 using System;
 
-using ShareMonitor.Common;
 
 namespace ShareMonitor.UI
 {

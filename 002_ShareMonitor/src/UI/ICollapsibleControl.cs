@@ -1,5 +1,7 @@
 namespace ShareMonitor.UI;
 
+using System;
+
 /// <summary>
 /// Defines behaviors for a collapsible control.
 /// </summary>

@@ -566,7 +566,7 @@ namespace ShareMonitor.UI
                 IntPtr pWindow = Win32API.FindWindow(null, title);
                 // No top-level window carries this title any more, so every link with this command
                 // GUID is closed and its session close is written.
-                if (0 == pWindow)
+                if (IntPtr.Zero == pWindow)
                 {
                     foreach (SharingLink link in m_monitor.LinkSet.LinkSet)
                     {

@@ -1,6 +1,6 @@
 namespace ShareMonitor.UI;
 
-using ShareMonitor.Utils;
+using System;
 using System.Timers;
 using System.Drawing.Drawing2D;
 
