@@ -407,8 +407,10 @@ namespace ShareMonitor.UI
         private void CurveControl_Load(object sender, EventArgs e)
         {
             // The buffer exists only after Load, so ShowCurve must not run before the control has
-            // loaded; maxNote is read here.
-            noteMessages = new CoordinatesValue[maxNote];
+            // loaded; maxNote is read here. Load runs again when the handle is recreated, and the
+            // points kept so far stay with their count.
+            if (null == noteMessages)
+                noteMessages = new CoordinatesValue[maxNote];
             lastTimeSystemWindowHeight = picCurveShow.Height;
             lastTimeSystemWindowWidth = picCurveShow.Width;
         }
