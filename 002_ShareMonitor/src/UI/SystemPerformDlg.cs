@@ -102,6 +102,11 @@ namespace ShareMonitor.UI
             UpdateFigures();
         }
 
+        private void SystemPerformDlg_HelpRequested(object sender, HelpEventArgs hlpevent)
+        {
+            ContextHelp.ShowContextualHelp(ContextHelp.ID_WSM_SYSTEM_PERF);
+        }
+
         private void UpdateFigures()
         {
             CPUUsage cpu = m_performance.CPUUsage;
@@ -231,6 +236,7 @@ namespace ShareMonitor.UI
             MaximizeBox = false;
             Icon = Resources.WM;
             resources.ApplyResources(this, "$this");
+            HelpRequested += new HelpEventHandler(SystemPerformDlg_HelpRequested);
             m_tabControl.ResumeLayout(false);
             m_panel.ResumeLayout(false);
             ResumeLayout(false);
