@@ -1,0 +1,156 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using ShareMonitor.Data;
+using ShareMonitor.Files;
+using ShareMonitor.Performance;
+using ShareMonitor.UI;
+using Xunit;
+
+namespace ShareMonitor.Tests
+{
+    /// <summary>
+    /// The monitor's own jobs, run one after another: they share its static options and
+    /// performance data, and its windows.
+    /// </summary>
+    [Collection("Monitor")]
+    public class MonitorJobTests
+    {
+        private const string Title = "Worksharing Monitor for Autodesk Revit 2027";
+        private static readonly string ExePath = typeof(Monitor).Assembly.Location;
+
+        private static bool WaitFor(Func<bool> condition)
+        {
+            for (int i = 0; i < 150 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(200);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void MonitorStartsWithACultureAndShowsItsWindow()
+        {
+            Assert.Equal(IntPtr.Zero, Win32API.FindWindow(null, Title));
+            using (Process monitor = Process.Start(ExePath, "de-DE"))
+            {
+                try
+                {
+                    Assert.True(WaitFor(() => IntPtr.Zero != Win32API.FindWindow(null, Title)));
+                }
+                finally
+                {
+                    monitor.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void RenamedCopyRefusesToStart()
+        {
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            Directory.CreateDirectory(folder);
+            string renamed = Path.Combine(folder, "Renamed.exe");
+            File.Copy(ExePath, renamed);
+            string log = Path.Combine(Path.GetTempPath(), WSMLog.LOGFILEPATH);
+            long logLength = File.Exists(log) ? new FileInfo(log).Length : 0;
+
+            using (Process copy = Process.Start(renamed))
+            {
+                try
+                {
+                    Assert.True(WaitFor(() => File.Exists(log) && new FileInfo(log).Length > logLength));
+                    Assert.Contains("WorksharingMonitor cannot start under another file name.", File.ReadAllText(log));
+                    Assert.Equal(IntPtr.Zero, Win32API.FindWindow(null, Title));
+                }
+                finally
+                {
+                    if (!copy.HasExited)
+                        copy.Kill();
+                }
+            }
+        }
+
+        [Fact]
+        public void OptionsAreSavedAndReadBack()
+        {
+            ShareOptions.General.IsOnTop = true;
+            ShareOptions.General.IsDisappear = false;
+            ShareOptions.General.Second = 12;
+            ShareOptions.CentralFileAccess.IsShowRLFail = true;
+            ShareOptions.SaveOptionSetting();
+
+            ShareOptions.General.IsOnTop = false;
+            ShareOptions.General.IsDisappear = true;
+            ShareOptions.General.Second = 7;
+            ShareOptions.CentralFileAccess.IsShowRLFail = false;
+            new ShareOptions();
+
+            Assert.True(ShareOptions.General.IsOnTop);
+            Assert.False(ShareOptions.General.IsDisappear);
+            Assert.Equal(12, ShareOptions.General.Second);
+            Assert.True(ShareOptions.CentralFileAccess.IsShowRLFail);
+        }
+
+        [Fact]
+        public void PerformanceDialogShowsTheFiguresOfSystemPerformance()
+        {
+            Monitor.Performance = new SystemPerformance();
+            new PfmDlgController().Execute();
+            SystemPerformDlg dialog = Application.OpenForms.OfType<SystemPerformDlg>().Single();
+            try
+            {
+                Label[] labels = null;
+                Assert.True(WaitFor(() =>
+                {
+                    labels = dialog.SharedPanel.Controls[0].Controls.Cast<Control>()
+                        .SelectMany(page => page.Controls.OfType<Label>()).ToArray();
+                    return labels.Any(label => label.Text.StartsWith("Download: "));
+                }));
+
+                DiskUsage disk = Monitor.Performance.DiskUsage;
+                Assert.Contains(labels, label => label.Text.StartsWith("Free disk space (" + disk.DiskName + "): "));
+                Assert.Contains(labels, label => label.Text.StartsWith("Free physical memory: "));
+                Assert.True(disk.Total > 0);
+                Assert.True(Monitor.Performance.PMUsage.PhysTotal > 0);
+            }
+            finally
+            {
+                dialog.Close();
+            }
+        }
+
+        [Fact]
+        public void DiskFloorFromTheDataFileRaisesTheLowDiskNotification()
+        {
+            Monitor.Performance = new SystemPerformance();
+            string dat = Path.GetTempFileName();
+            File.WriteAllText(dat, "DiskSpaceConstants 900000000 0 2\n");
+            new IniFile(dat).ReadFile(new CancellationToken(false));
+
+            for (int tick = 0; tick < 6000 / ShareOptions.General.Interval; tick++)
+            {
+                Monitor.Performance.Refresh();
+            }
+
+            Alert alert = Assert.Single(Monitor.Performance.Alerts, a => AlertType.DiscSpace == a.Type);
+            Assert.Equal("Low disk space", alert.ShortString);
+        }
+
+        [Fact]
+        public void AboutDialogNamesTheReleaseAndBuild()
+        {
+            using (AboutDialog about = new AboutDialog())
+            {
+                about.Show();
+                Assert.Equal("About the Monitor 2027", about.Text);
+                Label first = about.Controls.OfType<Label>().Single(label => label.Text.StartsWith("Worksharing Monitor 2027"));
+                Assert.Contains("Build: " + typeof(Monitor).Assembly.GetName().Version, first.Text);
+            }
+        }
+    }
+}
