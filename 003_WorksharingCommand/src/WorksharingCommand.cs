@@ -32,7 +32,7 @@ namespace WorksharingCommand
                                           .OpenSubKey("SOFTWARE")
                                           .OpenSubKey("Autodesk")
                                           .OpenSubKey("Revit")
-                                          .OpenSubKey("Worksharing Monitor for Autodesk Revit 2020"))
+                                          .OpenSubKey("Worksharing Monitor for Autodesk Revit 2027"))
                 {
                     // A missing InstallLocation value gives null here, and Path.Combine would then
                     // throw outside the try.

@@ -366,7 +366,7 @@ namespace WorkSharingLib
             
             int intPtr;
             //使用FindWindow根据窗体标题查找相应的窗体句柄
-            intPtr =FindWindow(null, "Worksharing Monitor for Autodesk Revit 2020");
+            intPtr =FindWindow(null, "Worksharing Monitor for Autodesk Revit 2027");
             // Nothing is sent while no window with this exact title exists.
             if (intPtr != 0)
             {

@@ -18,7 +18,7 @@ namespace WorkSharingLib
         /// The id is the same system-wide for the same string, so a broadcast of this message from
         /// the monitor reaches this window.
         /// </summary>
-        private int m_monitorStar = RegisterWindowMessage("ADSK_WSM_MONITOR_START");
+        private int m_monitorStar = RegisterWindowMessage("JALRANIX_WSM_MONITOR_START");
         private System.ComponentModel.IContainer components;
         [DllImport("User32")]
         public static extern int RegisterWindowMessage(string lpString);

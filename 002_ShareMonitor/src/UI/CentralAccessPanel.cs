@@ -1499,8 +1499,9 @@ namespace ShareMonitor.UI
             {
                 Font boldFont = new Font(e.Font.FontFamily, e.Font.Size, FontStyle.Bold);
                 DrawingSize boldTextSize = DataGridViewCell.MeasureTextSize(e.Graphics, m_tabControl.TabPages[e.Index].Text, boldFont, TextFormatFlags.ExpandTabs);
-                m_tabControl.ItemSize = new DrawingSize(boldTextSize.Width + (int)CommonSetting.ConvertToDpiLength(18f), m_tabControl.ItemSize.Height);
+                // Cleared before the resize, which can repaint at once and come back here.
                 m_isFirst = false;
+                m_tabControl.ItemSize = new DrawingSize(boldTextSize.Width + (int)CommonSetting.ConvertToDpiLength(18f), m_tabControl.ItemSize.Height);
                 return;
             }
 

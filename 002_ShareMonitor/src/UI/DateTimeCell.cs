@@ -97,10 +97,6 @@ namespace ShareMonitor.UI
 
       #endregion
 
-      // Base painting runs after the custom text is drawn.
-      base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState,
-            value, formattedValue, errorText, cellStyle,
-            advancedBorderStyle, paintParts);
     }
   }
 }

@@ -112,8 +112,6 @@ namespace ShareMonitor.UI
             graphics.DrawImage(Resources.AccessFailed_16x16, new Rectangle(cellBounds.X + textSize.Width, cellBounds.Y, cellBounds.Height, cellBounds.Height));
          }
 
-         base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText,
-            cellStyle, advancedBorderStyle, paintParts);
       }
    }
 }

@@ -192,8 +192,6 @@ namespace ShareMonitor.UI
       }
 
       m_progressControl.Refresh();
-
-      base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
     }
   }
 }

@@ -123,7 +123,6 @@ namespace ShareMonitor.UI
           Rectangle txtBound = new Rectangle(textStart, new Size(cellBounds.Width - txtSize.Width - imageBound.Width - 5, cellBounds.Height));
 
           graphics.DrawString(displayText[2], cellStyle.Font, new SolidBrush(cellStyle.ForeColor), txtBound, STCwaitingFormat);
-          base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
         }
 
       }

@@ -118,7 +118,6 @@ namespace ShareMonitor.UI
       StringFormat stepTimeFormat = new StringFormat();
       stepTimeFormat.Trimming = StringTrimming.EllipsisWord;
 
-      base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState, value, formattedValue, errorText, cellStyle, advancedBorderStyle, paintParts);
     }
   }
 }

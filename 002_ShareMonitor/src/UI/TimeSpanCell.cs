@@ -72,9 +72,6 @@ namespace ShareMonitor.UI
             graphics.DrawString(aString,cellStyle.Font,foreBrush,
                 new Rectangle(new Point(cellBounds.X, cellBounds.Y+ (cellBounds.Height - textSize.Height) / 2 +1),new Size(cellBounds.Width, textSize.Height)),strFormat);
 
-            base.Paint(graphics, clipBounds, cellBounds, rowIndex, cellState,
-                value, formattedValue, errorText, cellStyle,
-                advancedBorderStyle, paintParts);
         }
     }
 }
