@@ -1035,6 +1035,16 @@ namespace ShareMonitor.UI
 
             foreach (CentralAccess ca in link.ChangedAccessSet)
             {
+                // An open history dialog of this link takes each access that has finished.
+                if (CAStatus.Completed == ca.Status || CAStatus.Failed == ca.Status || CAStatus.Cancelled == ca.Status)
+                {
+                    foreach (TabPageInfo info in m_tabPageInfoList)
+                    {
+                        if (null != info.HistoryDlg && !info.HistoryDlg.IsDisposed && link.ID == info.HistoryDlg.CurrentLinkID)
+                            info.HistoryDlg.Update(ca);
+                    }
+                }
+
                 if (link.SessionHeadDic.ContainsKey(ca.UId) && CAAction.OpenLocal != ca.Action
                     && !link.SessionHeadDic[ca.UId].IsHistory)
                 {

@@ -86,11 +86,11 @@ namespace ShareMonitor.UI
             for (int i = 0; i < m_currentLink.AccessSet.Count; i++)
             {
                 CentralAccess ca = m_currentLink.AccessSet[i];
-                // A match replaces the stored entry in place and returns before ReDraw, so the
-                // grid shows the change on the next redraw.
+                // A match replaces the stored entry in place, and the grid is redrawn with it.
                 if (newCentralAccess.Equals(ca))
                 {
                     m_currentLink.AccessSet[i] = newCentralAccess;
+                    ReDraw();
                     return;
                 }
             }

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Text;
+using System.Threading;
+using System.Windows.Forms;
+using ShareMonitor.Data;
+using ShareMonitor.UI;
+using Xunit;
+
+namespace ShareMonitor.Tests
+{
+    /// <summary>
+    /// Central file access as the monitor's timer reads it from a session log the test writes.
+    /// </summary>
+    [Collection("Monitor")]
+    public class SessionLogJobTests
+    {
+        // Each log has sessions of its own: the monitor keeps the sessions it has claimed for a
+        // process.
+        private string Alice = Guid.NewGuid().ToString("N").Substring(0, 8);
+        private string Bob = Guid.NewGuid().ToString("N").Substring(0, 8);
+        private string Carol = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        private static string Line(string uid, DateTime time, string tagAndContent)
+        {
+            return "$" + uid + " " + time.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + tagAndContent;
+        }
+
+        private static IEnumerable<string> Head(string uid, DateTime time, string user, string machine, string central, string local)
+        {
+            return new[]
+            {
+                Line(uid, time, ">Session  $" + uid), " user=\"" + user + "\"", " build=\"2027 (20260301_1515(x64))\"",
+                " journal=\"journal.0142.txt\"", " host=127.0.0.1 \"" + machine + "\"", " server=\"localhost\"",
+                " central=\"" + central + "\"", " local=\"" + local + "\"", " timer=\"" + uid + ".beat\"", " timebias=0"
+            };
+        }
+
+        /// <summary>
+        /// The central file, its session log (as the host writes it: UTF-16 with CRLF) and the
+        /// local copy of the user on this machine.
+        /// </summary>
+        private SharingLink LinkOnLog(out string slog)
+        {
+            string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string central = Path.Combine(root, "Tower.rvt");
+            string local = Path.Combine(root, "Tower_alice.rvt");
+            Directory.CreateDirectory(Path.Combine(root, "Tower_backup"));
+            Directory.CreateDirectory(Path.Combine(root, "Revit_temp"));
+            File.WriteAllText(Path.Combine(root, "Revit_temp", Alice + ".beat"), "beat");
+            File.WriteAllText(Path.Combine(root, "Revit_temp", Bob + ".beat"), "beat");
+            File.WriteAllText(central, "central");
+            File.WriteAllText(local, "local");
+            string host = Dns.GetHostEntry(Dns.GetHostName()).HostName;
+            DateTime now = DateTime.Now.AddMinutes(-10);
+
+            List<string> lines = new List<string> { "Worksharing Log File, Version 2.1" };
+            lines.AddRange(Head(Carol, DateTime.Now.AddDays(-7), "carol", "ws-carol", central, "/carol/Tower.rvt"));
+            lines.AddRange(Head(Alice, now, "alice", host, central, local));
+            lines.AddRange(Head(Bob, now.AddSeconds(1), "bob", "ws-bob", central, "/bob/Tower_bob.rvt"));
+            lines.Add(Line(Bob, now.AddSeconds(2), ">Open:Central"));
+            lines.Add(Line(Bob, now.AddSeconds(5), "<Open:Central"));
+            lines.Add(Line(Alice, now.AddSeconds(10), ">STC"));
+            lines.Add(Line(Alice, now.AddSeconds(11), ">STC:Save"));
+            lines.Add(Line(Alice, now.AddSeconds(15), "<STC:Save"));
+            lines.Add(Line(Alice, now.AddSeconds(16), "<STC"));
+            lines.Add("$" + Alice + " " + now.AddSeconds(17).ToString("yyyy-MM-dd HH:mm:ss") + " >STC");
+            slog = Path.Combine(root, "Tower_backup", "Tower.slog");
+            File.WriteAllText(slog, string.Join("\r\n", lines) + "\r\n", Encoding.Unicode);
+            return new SharingLink(local, central, Guid.NewGuid() + "Monitor");
+        }
+
+        private static void Append(string slog, string line)
+        {
+            File.AppendAllText(slog, line + "\r\n", new UnicodeEncoding(false, false));
+        }
+
+        /// <summary>
+        /// Runs the timer's refresh until the condition holds; the first read runs in the
+        /// background, and the main form then marks the link open.
+        /// </summary>
+        private static bool RefreshUntil(SharingLink link, Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
+            {
+                link.Refresh();
+                if (RecordStatus.New == link.RecordStatus)
+                    link.RecordStatus = RecordStatus.Open;
+                link.IsCFSLastTime = link.IsCFSConnected;
+                Thread.Sleep(100);
+            }
+            return condition();
+        }
+
+        [Fact]
+        public void SessionsAndFinishedAccessesAreReadAndTheMonitorRegisters()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            Assert.Contains(Alice, link.SessionHeadDic.Keys);
+            Assert.Contains(Bob, link.SessionHeadDic.Keys);
+            Assert.DoesNotContain(Carol, link.SessionHeadDic.Keys);
+            Assert.Contains(link.AccessSet, a => Bob == a.UId && CAAction.Open == a.Action);
+            Assert.Contains(link.AccessSet, a => Alice == a.UId && CAAction.STC == a.Action);
+            Assert.True(RefreshUntil(link, () => link.SessionHeadDic[Alice].IsCurrentUser));
+            string host = Dns.GetHostEntry(Dns.GetHostName()).HostName;
+            Assert.True(RefreshUntil(link, () => File.ReadAllText(slog, Encoding.Unicode).Contains(">WM:" + host)));
+
+            link.WriteCloseSession();
+            Assert.Contains("<WM:Session", File.ReadAllText(slog, Encoding.Unicode));
+        }
+
+        [Fact]
+        public void OpenHistoryShowsAnAccessThatFinishes()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            using (HistoryDlg history = new HistoryDlg(link))
+            {
+                DataGridView grid = history.Controls[0].Controls.OfType<DataGridView>().Single();
+                Assert.Equal(2, grid.Rows.Count);
+
+                Append(slog, Line(Bob, DateTime.Now, ">RL"));
+                Assert.True(RefreshUntil(link, () => link.AccessSet.Any(a => Bob == a.UId && CAAction.RL == a.Action)));
+                Append(slog, Line(Bob, DateTime.Now, "<RL:Read  UserCancel"));
+                Assert.True(RefreshUntil(link, () => link.ChangedAccessSet.Any(a => CAStatus.Cancelled == a.Status)));
+                history.Update(link.ChangedAccessSet.Single(a => CAStatus.Cancelled == a.Status));
+
+                Assert.Equal(3, grid.Rows.Count);
+            }
+        }
+
+        [Fact]
+        public void MissingLogDisconnectsAndItsReturnReconnects()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count > 0 && link.IsCFSConnected));
+
+            File.Move(slog, slog + ".away");
+            Assert.True(RefreshUntil(link, () => !link.IsCFSConnected));
+            File.Move(slog + ".away", slog);
+            Assert.True(RefreshUntil(link, () => link.IsCFSConnected));
+        }
+    }
+
+    public class CentralAccessRuleTests
+    {
+        private static CentralAccess Line(string tagAndContent, int second)
+        {
+            return new CentralAccess("$a1b2c3d4 2026-12-13 09:20:" + second.ToString("00") + ".000 " + tagAndContent);
+        }
+
+        private static CentralAccess Merge(params CentralAccess[] records)
+        {
+            List<CentralAccess> list = new List<CentralAccess>();
+            foreach (CentralAccess record in records)
+            {
+                if (!record.UpdateFromList(list, false))
+                    list.Add(record);
+                else
+                    list[list.FindIndex(a => a.ID == record.ID)] = record;
+            }
+            return Assert.Single(list);
+        }
+
+        [Fact]
+        public void EndRecordMergesIntoItsStart()
+        {
+            CentralAccess start = Line(">STC", 0);
+            CentralAccess access = Merge(start, Line(">STC:Save", 1), Line("<STC:Save", 5), Line("<STC", 9));
+
+            Assert.Equal(CAStatus.Completed, access.Status);
+            Assert.Equal(start.Time, access.StartDateTime);
+            Assert.Equal(new DateTime(2026, 12, 13, 9, 20, 9), access.EndDateTime);
+        }
+
+        [Fact]
+        public void SynchronizeThatEndsWithoutSavingFailed()
+        {
+            CentralAccess access = Merge(Line(">STC", 0), Line("<STC", 3));
+
+            Assert.Equal(CAStatus.Failed, access.Status);
+            Assert.Equal("unknown reason.", access.Content);
+        }
+
+        [Fact]
+        public void TimeRemainingCountsTicksOfTheInterval()
+        {
+            CentralAccess access = Line(">STC:Save", 0);
+            int minute = 60000 / ShareOptions.General.Interval;
+            access.RemainInterval = 62 * minute + minute / 2;
+
+            List<string> text = Utility.GetStepAndTimeRemaining(access);
+
+            Assert.Equal(new[] { "Saving changes to central", string.Empty, "1 hour 2 min 30 s" }, text);
+        }
+    }
+}
