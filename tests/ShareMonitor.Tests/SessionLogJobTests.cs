@@ -29,11 +29,12 @@ namespace ShareMonitor.Tests
             return "$" + uid + " " + time.ToString("yyyy-MM-dd HH:mm:ss.fff") + " " + tagAndContent;
         }
 
-        private static IEnumerable<string> Head(string uid, DateTime time, string user, string machine, string central, string local)
+        private static IEnumerable<string> Head(string uid, DateTime time, string user, string machine, string central, string local,
+            string build = "2027 (20260301_1515(x64))")
         {
             return new[]
             {
-                Line(uid, time, ">Session  $" + uid), " user=\"" + user + "\"", " build=\"2027 (20260301_1515(x64))\"",
+                Line(uid, time, ">Session  $" + uid), " user=\"" + user + "\"", " build=\"" + build + "\"",
                 " journal=\"journal.0142.txt\"", " host=127.0.0.1 \"" + machine + "\"", " server=\"localhost\"",
                 " central=\"" + central + "\"", " local=\"" + local + "\"", " timer=\"" + uid + ".beat\"", " timebias=0"
             };
@@ -43,7 +44,7 @@ namespace ShareMonitor.Tests
         /// The central file, its session log (as the host writes it: UTF-16 with CRLF) and the
         /// local copy of the user on this machine.
         /// </summary>
-        private SharingLink LinkOnLog(out string slog)
+        private SharingLink LinkOnLog(out string slog, string build = "2027 (20260301_1515(x64))")
         {
             string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             string central = Path.Combine(root, "Tower.rvt");
@@ -59,7 +60,7 @@ namespace ShareMonitor.Tests
 
             List<string> lines = new List<string> { "Worksharing Log File, Version 2.1" };
             lines.AddRange(Head(Carol, DateTime.Now.AddDays(-7), "carol", "ws-carol", central, "/carol/Tower.rvt"));
-            lines.AddRange(Head(Alice, now, "alice", host, central, local));
+            lines.AddRange(Head(Alice, now, "alice", host, central, local, build));
             lines.AddRange(Head(Bob, now.AddSeconds(1), "bob", "ws-bob", central, "/bob/Tower_bob.rvt"));
             lines.Add(Line(Bob, now.AddSeconds(2), ">Open:Central"));
             lines.Add(Line(Bob, now.AddSeconds(5), "<Open:Central"));
@@ -98,7 +99,8 @@ namespace ShareMonitor.Tests
         [Fact]
         public void SessionsAndFinishedAccessesAreReadAndTheMonitorRegisters()
         {
-            SharingLink link = LinkOnLog(out string slog);
+            // A build string without a space is read as a release number of its own.
+            SharingLink link = LinkOnLog(out string slog, "20260301_1515(x64)");
 
             Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
             Assert.Contains(Alice, link.SessionHeadDic.Keys);

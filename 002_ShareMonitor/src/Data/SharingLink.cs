@@ -1703,9 +1703,8 @@ namespace ShareMonitor.Data
                 {
                     string strBuild = heads.Current.Value.Build;
 
-                    // A build string with no space makes IndexOf return -1, and Substring throws
-                    // on it.
-                    if (int.TryParse(strBuild.Substring(0, strBuild.IndexOf(" ")), out int buildNumber)
+                    // The release number is the build string up to its first space, or all of it.
+                    if (int.TryParse(strBuild.Split(' ')[0], out int buildNumber)
                         && int.TryParse(Resources.ExpectedMinReleaseNumber, out int releaseNumber))
                     {
                         if (releaseNumber > buildNumber)
