@@ -18,17 +18,13 @@ namespace Autodesk.Revit.Attributes
     [AttributeUsage(AttributeTargets.Class)]
     public class TransactionAttribute : Attribute
     {
-        public TransactionAttribute(TransactionMode mode) { Mode = mode; }
-
-        public TransactionMode Mode { get; }
+        public TransactionAttribute(TransactionMode mode) { }
     }
 
     [AttributeUsage(AttributeTargets.Class)]
     public class RegenerationAttribute : Attribute
     {
-        public RegenerationAttribute(RegenerationOption option) { Option = option; }
-
-        public RegenerationOption Option { get; }
+        public RegenerationAttribute(RegenerationOption option) { }
     }
 }
 
@@ -229,41 +225,14 @@ namespace Autodesk.Revit.UI
 
     public class ContextualHelp
     {
-        public ContextualHelp(ContextualHelpType type, string helpPath)
-        {
-            HelpType = type;
-            HelpPath = helpPath;
-        }
-
-        public ContextualHelpType HelpType { get; }
-
-        public string HelpPath { get; }
+        public ContextualHelp(ContextualHelpType type, string helpPath) { }
     }
 
-    public abstract class RibbonItemData
-    {
-        protected RibbonItemData(string name, string text)
-        {
-            Name = name;
-            Text = text;
-        }
-
-        public string Name { get; }
-
-        public string Text { get; }
-    }
+    public abstract class RibbonItemData { }
 
     public class PushButtonData : RibbonItemData
     {
-        public PushButtonData(string name, string text, string assemblyName, string className) : base(name, text)
-        {
-            AssemblyName = assemblyName;
-            ClassName = className;
-        }
-
-        public string AssemblyName { get; }
-
-        public string ClassName { get; }
+        public PushButtonData(string name, string text, string assemblyName, string className) { }
     }
 
     public abstract class RibbonItem
@@ -275,39 +244,22 @@ namespace Autodesk.Revit.UI
 
     public class PushButton : RibbonItem
     {
-        internal PushButton(PushButtonData data) { Data = data; }
-
-        public PushButtonData Data { get; }
-
         public ImageSource Image { get; set; }
 
         public ImageSource LargeImage { get; set; }
 
         public string AvailabilityClassName { get; set; }
 
-        public ContextualHelp ContextualHelp { get; private set; }
-
-        public void SetContextualHelp(ContextualHelp help) { ContextualHelp = help; }
+        public void SetContextualHelp(ContextualHelp help) { }
     }
 
     public class RibbonPanel
     {
-        internal RibbonPanel(string name) { Name = name; }
-
-        public string Name { get; }
-
         public bool Enabled { get; set; }
 
         public bool Visible { get; set; }
 
-        public List<RibbonItem> Items { get; } = new List<RibbonItem>();
-
-        public RibbonItem AddItem(RibbonItemData data)
-        {
-            RibbonItem item = new PushButton((PushButtonData)data);
-            Items.Add(item);
-            return item;
-        }
+        public RibbonItem AddItem(RibbonItemData data) => new PushButton();
     }
 
     public class UIControlledApplication
@@ -321,8 +273,6 @@ namespace Autodesk.Revit.UI
 
         public List<AddInCommandBinding> CommandBindings { get; } = new List<AddInCommandBinding>();
 
-        public List<RibbonPanel> RibbonPanels { get; } = new List<RibbonPanel>();
-
         public AddInCommandBinding CreateAddInCommandBinding(RevitCommandId commandId)
         {
             AddInCommandBinding binding = new AddInCommandBinding(commandId);
@@ -330,11 +280,6 @@ namespace Autodesk.Revit.UI
             return binding;
         }
 
-        public RibbonPanel CreateRibbonPanel(string panelName)
-        {
-            RibbonPanel panel = new RibbonPanel(panelName);
-            RibbonPanels.Add(panel);
-            return panel;
-        }
+        public RibbonPanel CreateRibbonPanel(string panelName) => new RibbonPanel();
     }
 }

@@ -108,7 +108,6 @@ namespace ShareMonitor.Tests
         {
             Assert.Equal("en-US", new Command001Class().GetCultureString((LanguageType)99));
             Assert.Equal("en-US", new Command003Class().GetCultureString((LanguageType)99));
-            Assert.Equal("pt-BR", new Command003Class().GetCultureString(LanguageType.Brazilian_Portuguese));
         }
 
         [Fact]

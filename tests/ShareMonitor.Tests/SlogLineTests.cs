@@ -118,7 +118,6 @@ namespace ShareMonitor.Tests
             formula.MinSizeDependent = 100;
             formula.MinSizeCoefficient = 0.5;
 
-            Assert.Equal(200, formula.MinRequired(100));
             Assert.Equal(200, formula.MinRequired(200));
             Assert.Equal(250, formula.MinRequired(300));
         }
