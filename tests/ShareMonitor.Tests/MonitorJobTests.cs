@@ -142,6 +142,35 @@ namespace ShareMonitor.Tests
         }
 
         [Fact]
+        public void GrantBalloonShowsItsTextOnlyWhenTheOptionsAllowIt()
+        {
+            // Balloons show while the main window is not active.
+            System.Reflection.FieldInfo active = typeof(MainForm).GetField("s_isActive", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static);
+            active.SetValue(null, false);
+            bool allowed = ShareOptions.EditingRequests.IsShowGrantDeny;
+            try
+            {
+                ShareOptions.EditingRequests.IsShowGrantDeny = false;
+                BalloonMessagesDlg.AddWarningRecord(new BalloonMessageRecord(BalloonMessageType.GrantedOrDenied, null, "bob granted", string.Empty, string.Empty, 7));
+                Assert.Empty(Application.OpenForms.OfType<BalloonMessagesDlg>());
+
+                ShareOptions.EditingRequests.IsShowGrantDeny = true;
+                BalloonMessagesDlg.AddWarningRecord(new BalloonMessageRecord(BalloonMessageType.GrantedOrDenied, null, "bob granted", string.Empty, string.Empty, 7));
+                BalloonMessagesDlg balloon = Assert.Single(Application.OpenForms.OfType<BalloonMessagesDlg>());
+                Label text = Assert.Single(balloon.Controls.OfType<Label>(), label => label.Visible);
+                Assert.Equal("bob granted", text.Text);
+
+                BalloonMessagesDlg.CloseBalloonMessage(BalloonMessageType.GrantedOrDenied, 7);
+                Assert.Empty(Application.OpenForms.OfType<BalloonMessagesDlg>());
+            }
+            finally
+            {
+                ShareOptions.EditingRequests.IsShowGrantDeny = allowed;
+                active.SetValue(null, true);
+            }
+        }
+
+        [Fact]
         public void AboutDialogNamesTheReleaseAndBuild()
         {
             using (AboutDialog about = new AboutDialog())

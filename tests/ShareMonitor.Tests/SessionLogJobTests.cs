@@ -44,7 +44,8 @@ namespace ShareMonitor.Tests
         /// The central file, its session log (as the host writes it: UTF-16 with CRLF) and the
         /// local copy of the user on this machine.
         /// </summary>
-        private SharingLink LinkOnLog(out string slog, string build = "2027 (20260301_1515(x64))")
+        private SharingLink LinkOnLog(out string slog, string build = "2027 (20260301_1515(x64))",
+            string header = "Worksharing Log File, Version 2.1")
         {
             string root = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             string central = Path.Combine(root, "Tower.rvt");
@@ -58,7 +59,7 @@ namespace ShareMonitor.Tests
             string host = Dns.GetHostEntry(Dns.GetHostName()).HostName;
             DateTime now = DateTime.Now.AddMinutes(-10);
 
-            List<string> lines = new List<string> { "Worksharing Log File, Version 2.1" };
+            List<string> lines = new List<string> { header };
             lines.AddRange(Head(Carol, DateTime.Now.AddDays(-7), "carol", "ws-carol", central, "/carol/Tower.rvt"));
             lines.AddRange(Head(Alice, now, "alice", host, central, local, build));
             lines.AddRange(Head(Bob, now.AddSeconds(1), "bob", "ws-bob", central, "/bob/Tower_bob.rvt"));
@@ -74,26 +75,58 @@ namespace ShareMonitor.Tests
             return new SharingLink(local, central, Guid.NewGuid() + "Monitor");
         }
 
-        private static void Append(string slog, string line)
+        private static void Append(string slog, params string[] lines)
         {
-            File.AppendAllText(slog, line + "\r\n", new UnicodeEncoding(false, false));
+            File.AppendAllText(slog, string.Join("\r\n", lines) + "\r\n", new UnicodeEncoding(false, false));
         }
 
         /// <summary>
         /// Runs the timer's refresh until the condition holds; the first read runs in the
-        /// background, and the main form then marks the link open.
+        /// background, and the main form then marks the link open and checks the users of the
+        /// requests, as its timer does.
         /// </summary>
-        private static bool RefreshUntil(SharingLink link, Func<bool> condition)
+        private static bool RefreshUntil(SharingLink link, Func<bool> condition, Action tick = null)
         {
             for (int i = 0; i < 100 && !condition(); i++)
             {
                 link.Refresh();
                 if (RecordStatus.New == link.RecordStatus)
                     link.RecordStatus = RecordStatus.Open;
+                foreach (Request request in (0 < link.ChangedSessionHeadDic.Count ? link.RequestSet : link.ChangeRequestSet).ToList())
+                {
+                    if (RecordStatus.Close != request.RecordStatus)
+                        link.CheckRequestUsers(request, true);
+                }
+                tick?.Invoke();
                 link.IsCFSLastTime = link.IsCFSConnected;
                 Thread.Sleep(100);
             }
             return condition();
+        }
+
+        /// <summary>
+        /// An editing request block: the sender asks for an element that the receiver owns.
+        /// </summary>
+        private static string[] Ask(string uid, DateTime time, Guid id, string sender, string receiver)
+        {
+            return new[]
+            {
+                Line(uid, time, ">MEE:RequestMatrix  2"), " 1 by", " " + id + " ", " 0 against", " \"" + sender + "\"",
+                " 0 by", " 1 against", " " + id + " ", " \"" + receiver + "\"", Line(uid, time, "<MEE")
+            };
+        }
+
+        /// <summary>
+        /// A reply block written by the receiver's session, such as ` id by "alice"` for a denial.
+        /// </summary>
+        private static string[] Reply(string uid, string block, string result)
+        {
+            return new[] { Line(uid, DateTime.Now, ">" + block + ":RequestMatrix  1"), result, Line(uid, DateTime.Now, "<" + block) };
+        }
+
+        private static Alert AlertOf(SharingLink link, AlertType type)
+        {
+            return link.AlertSet.FirstOrDefault(a => type == a.Type);
         }
 
         [Fact]
@@ -146,6 +179,125 @@ namespace ShareMonitor.Tests
             Assert.True(RefreshUntil(link, () => !link.IsCFSConnected));
             File.Move(slog + ".away", slog);
             Assert.True(RefreshUntil(link, () => link.IsCFSConnected));
+        }
+
+        [Fact]
+        public void RequestIsListedAsPendingUntilItsReceiverDeniesIt()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            RequestPanel pane = new RequestPanel();
+            DataGridView grid = pane.Controls.OfType<DataGridView>().Single();
+            Guid id = Guid.NewGuid();
+
+            Append(slog, Ask(Alice, DateTime.Now, id, "alice", "bob"));
+            Assert.True(RefreshUntil(link, () => 1 == grid.Rows.Count, () => pane.UpdateData(link)));
+            Request request = link.RequestSet.Single(r => id == r.RequestGUID);
+            Assert.Equal(("alice", "bob", Properties.Resources.RequestPend), (request.Sender, request.UserString, request.StatusString));
+
+            Append(slog, Reply(Bob, "Deny", " " + id + " by \"alice\""));
+            Assert.True(RefreshUntil(link, () => 0 == grid.Rows.Count, () => pane.UpdateData(link)));
+            request = link.RequestSet.Single(r => id == r.RequestGUID);
+            Assert.Equal((ERStatus.Denied, Properties.Resources.RequestDeny), (request.Status, request.StatusString));
+        }
+
+        [Fact]
+        public void RelinquishGrantsTheRequestsBeforeItAndAKilledSessionClosesThem()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            Guid granted = Guid.NewGuid(), killed = Guid.NewGuid();
+            DateTime now = DateTime.Now;
+
+            Append(slog, Ask(Alice, now.AddSeconds(-5), granted, "alice", "bob"));
+            Append(slog, Line(Bob, now.AddSeconds(-4), ">RelinquishAllMine"));
+            Assert.True(RefreshUntil(link, () => link.RequestSet.Any(r => granted == r.RequestGUID && ERStatus.FullGranted == r.Status)));
+
+            Append(slog, Ask(Alice, now.AddSeconds(-3), killed, "alice", "bob"));
+            Assert.True(RefreshUntil(link, () => link.RequestSet.Any(r => killed == r.RequestGUID)));
+            Assert.Equal(ERStatus.Pending, link.RequestSet.Single(r => killed == r.RequestGUID).Status);
+            Append(slog, Line(Bob, now.AddSeconds(-2), ">Kill:RequestMatrix"));
+            Assert.True(RefreshUntil(link, () => RecordStatus.Close == link.RequestSet.Single(r => killed == r.RequestGUID).RecordStatus));
+        }
+
+        [Fact]
+        public void SenderIsWarnedWhileTheReceiverHasNoMonitorOrNoFileOpen()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            string dave = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+            // Bob works in the file but runs no monitor.
+            Append(slog, Ask(Alice, DateTime.Now, Guid.NewGuid(), "alice", "bob"));
+            Assert.True(RefreshUntil(link, () => RecordStatus.New == AlertOf(link, AlertType.NoMonitor)?.Status));
+            Append(slog, Line(Bob, DateTime.Now, ">WM:ws-bob"));
+            Assert.True(RefreshUntil(link, () => RecordStatus.Update == AlertOf(link, AlertType.NoMonitor).Status));
+
+            // Dave has no session in the file until he opens it.
+            Append(slog, Ask(Alice, DateTime.Now, Guid.NewGuid(), "alice", "dave"));
+            Assert.True(RefreshUntil(link, () => RecordStatus.New == AlertOf(link, AlertType.NoFile)?.Status));
+            Append(slog, Head(dave, DateTime.Now, "dave", "ws-dave", link.CentralFile, "/dave/Tower_dave.rvt").ToArray());
+            Assert.True(RefreshUntil(link, () => RecordStatus.Update == AlertOf(link, AlertType.NoFile).Status));
+
+            // A request between two other users warns nobody here.
+            Guid others = Guid.NewGuid();
+            Append(slog, Ask(Bob, DateTime.Now, others, "bob", "erin"));
+            Assert.True(RefreshUntil(link, () => link.RequestSet.Any(r => others == r.RequestGUID)));
+            Assert.Equal(RecordStatus.Update, AlertOf(link, AlertType.NoFile).Status);
+        }
+
+        [Fact]
+        public void SameUserOnAnotherMachineIsNotedUntilThatSessionEnds()
+        {
+            SharingLink link = LinkOnLog(out string slog);
+            Assert.True(RefreshUntil(link, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            string other = Guid.NewGuid().ToString("N").Substring(0, 8);
+
+            Append(slog, Head(other, DateTime.Now, "alice", "ws-alice2", link.CentralFile, "/alice2/Tower_alice.rvt").ToArray());
+            Assert.True(RefreshUntil(link, () => RecordStatus.New == AlertOf(link, AlertType.SameUser)?.Status));
+            Append(slog, Line(other, DateTime.Now, "<Session"));
+            Assert.True(RefreshUntil(link, () => RecordStatus.Update == AlertOf(link, AlertType.SameUser).Status));
+        }
+
+        [Fact]
+        public void InvalidHeaderOldReleaseAndCrashComeFromTheLog()
+        {
+            SharingLink link = LinkOnLog(out string slog, "2026 (20250301_1515(x64))", "Worksharing Log File, Version 3.0, copyright 2026 Autodesk, Inc.");
+
+            Assert.True(RefreshUntil(link, () => null != AlertOf(link, AlertType.InvalidBuild)));
+            Assert.Equal(Properties.Resources.SlogIsInvalidSummary, AlertOf(link, AlertType.InvalidSlogHeader).ShortString);
+            Assert.Equal(Alice, AlertOf(link, AlertType.InvalidBuild).UId);
+
+            Append(slog, Line(Bob, DateTime.Now, ">Crash"));
+            Assert.True(RefreshUntil(link, () => link.SessionHeadDic[Bob].IsHistory));
+        }
+
+        [Fact]
+        public void AlertOfAClosedDocumentIsResolved()
+        {
+            SharingLink probe = LinkOnLog(out string slog, "2026 (20250301_1515(x64))");
+            RevitSharingSet set = new RevitSharingSet();
+            Win32API.LinkInfo info = new Win32API.LinkInfo
+            {
+                m_centralFilePath = probe.CentralFile, m_localFilePath = probe.LocalFile, m_formGuid = Guid.NewGuid() + "Monitor", m_status = true
+            };
+            set.UpdateLinkSet(info);
+            SharingLink link = set.LinkSet.Single();
+            Func<Alert> alert = () => set.Alerts.FirstOrDefault(a => AlertType.InvalidBuild == a.Type);
+
+            for (int i = 0; i < 100 && RecordStatus.Waiting != alert()?.Status; i++)
+            {
+                set.Refresh();
+                if (RecordStatus.New == link.RecordStatus)
+                    link.RecordStatus = RecordStatus.Open;
+                Thread.Sleep(100);
+            }
+            Assert.Equal(RecordStatus.Waiting, alert()?.Status);
+            info.m_status = false;
+            set.UpdateLinkSet(info);
+            set.ClearLinks();
+            Assert.Empty(set.LinkSet);
+            Assert.Equal(RecordStatus.Update, alert().Status);
         }
     }
 
