@@ -272,27 +272,61 @@ namespace ShareMonitor.Tests
             Assert.True(RefreshUntil(link, () => link.SessionHeadDic[Bob].IsHistory));
         }
 
-        [Fact]
-        public void AlertOfAClosedDocumentIsResolved()
+        /// <summary>
+        /// The monitor's set of open documents, holding the one that 004 reports for the log.
+        /// </summary>
+        private RevitSharingSet SetOnLog(out string slog, out Win32API.LinkInfo info, string build = "2027 (20260301_1515(x64))")
         {
-            SharingLink probe = LinkOnLog(out string slog, "2026 (20250301_1515(x64))");
-            RevitSharingSet set = new RevitSharingSet();
-            Win32API.LinkInfo info = new Win32API.LinkInfo
+            SharingLink probe = LinkOnLog(out slog, build);
+            info = new Win32API.LinkInfo
             {
-                m_centralFilePath = probe.CentralFile, m_localFilePath = probe.LocalFile, m_formGuid = Guid.NewGuid() + "Monitor", m_status = true
+                m_centralFilePath = probe.CentralFile, m_localFilePath = probe.LocalFile, m_formGuid = probe.CommandGUID, m_status = true
             };
+            RevitSharingSet set = new RevitSharingSet();
             set.UpdateLinkSet(info);
-            SharingLink link = set.LinkSet.Single();
-            Func<Alert> alert = () => set.Alerts.FirstOrDefault(a => AlertType.InvalidBuild == a.Type);
+            return set;
+        }
 
-            for (int i = 0; i < 100 && RecordStatus.Waiting != alert()?.Status; i++)
+        private static bool RefreshUntil(RevitSharingSet set, Func<bool> condition)
+        {
+            for (int i = 0; i < 100 && !condition(); i++)
             {
                 set.Refresh();
-                if (RecordStatus.New == link.RecordStatus)
+                foreach (SharingLink link in set.LinkSet.Where(l => RecordStatus.New == l.RecordStatus))
                     link.RecordStatus = RecordStatus.Open;
                 Thread.Sleep(100);
             }
-            Assert.Equal(RecordStatus.Waiting, alert()?.Status);
+            return condition();
+        }
+
+        [Fact]
+        public void RequestHistoryListsTheFinishedRequestsOfTheUser()
+        {
+            RevitSharingSet set = SetOnLog(out string slog, out _);
+            SharingLink link = set.LinkSet.Single();
+            Assert.True(RefreshUntil(set, () => link.AccessSet.Count(a => CAStatus.Completed == a.Status) == 2));
+            Guid denied = Guid.NewGuid(), pending = Guid.NewGuid();
+            Append(slog, Ask(Alice, DateTime.Now, denied, "alice", "bob"));
+            Append(slog, Ask(Alice, DateTime.Now, pending, "alice", "bob"));
+            Append(slog, Reply(Bob, "Deny", " " + denied + " by \"alice\""));
+            Assert.True(RefreshUntil(set, () => link.RequestSet.Any(r => denied == r.RequestGUID && ERStatus.Denied == r.Status)));
+
+            using (RequestHistoryDlg history = new RequestHistoryDlg(set))
+            {
+                DataGridView grid = history.Controls.OfType<DataGridView>().Single();
+                DataGridViewRow row = Assert.Single(grid.Rows.Cast<DataGridViewRow>());
+                Assert.Equal(new object[] { " alice", "bob", Properties.Resources.RequestDeny },
+                    row.Cells.Cast<DataGridViewCell>().Take(3).Select(c => c.Value));
+            }
+        }
+
+        [Fact]
+        public void AlertOfAClosedDocumentIsResolved()
+        {
+            RevitSharingSet set = SetOnLog(out _, out Win32API.LinkInfo info, "2026 (20250301_1515(x64))");
+            Func<Alert> alert = () => set.Alerts.FirstOrDefault(a => AlertType.InvalidBuild == a.Type);
+            Assert.True(RefreshUntil(set, () => RecordStatus.Waiting == alert()?.Status));
+
             info.m_status = false;
             set.UpdateLinkSet(info);
             set.ClearLinks();
