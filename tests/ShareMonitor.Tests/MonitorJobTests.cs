@@ -54,16 +54,18 @@ namespace ShareMonitor.Tests
         {
             string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
             Directory.CreateDirectory(folder);
-            string renamed = Path.Combine(folder, "Renamed.exe");
-            File.Copy(ExePath, renamed);
-            string log = Path.Combine(Path.GetTempPath(), WSMLog.LOGFILEPATH);
-            long logLength = File.Exists(log) ? new FileInfo(log).Length : 0;
+            // A copy of the install folder with the exe renamed; the copy keeps its log there.
+            foreach (string file in Directory.GetFiles(Path.GetDirectoryName(ExePath)))
+                File.Copy(file, Path.Combine(folder, file == ExePath ? "Renamed.exe" : Path.GetFileName(file)));
+            ProcessStartInfo start = new ProcessStartInfo(Path.Combine(folder, "Renamed.exe")) { UseShellExecute = false };
+            start.EnvironmentVariables["TMPDIR"] = folder;
+            string log = Path.Combine(folder, WSMLog.LOGFILEPATH);
 
-            using (Process copy = Process.Start(renamed))
+            using (Process copy = Process.Start(start))
             {
                 try
                 {
-                    Assert.True(WaitFor(() => File.Exists(log) && new FileInfo(log).Length > logLength));
+                    Assert.True(WaitFor(() => File.Exists(log) && new FileInfo(log).Length > 0));
                     Assert.Contains("WorksharingMonitor cannot start under another file name.", File.ReadAllText(log));
                     Assert.Equal(IntPtr.Zero, Win32API.FindWindow(null, Title));
                 }
