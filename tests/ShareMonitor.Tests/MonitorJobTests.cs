@@ -73,6 +73,8 @@ namespace ShareMonitor.Tests
                 {
                     if (!copy.HasExited)
                         copy.Kill();
+                    copy.WaitForExit();
+                    Directory.Delete(folder, true);
                 }
             }
         }
