@@ -19,9 +19,8 @@ namespace WorksharingCommand
         public Result Execute(UIApplication uiApp)
         {
             string wsmFilename = "WorksharingMonitor.exe";
-            // Fallback folder is the add-in's own location, but it is overwritten by the registry
-            // value on success and the method returns on registry failure, so this value is never
-            // used to launch.
+            // Fallback folder is the add-in's own location: it is used when the registry key holds
+            // no InstallLocation value, and the method returns when the key is missing.
             string wsmFilepath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
 
             // Try to locate the WSM client installed
@@ -32,11 +31,13 @@ namespace WorksharingCommand
             string subPath = "Worksharing Monitor for Autodesk Revit " + version;
             try
             {
-                // Each OpenSubKey returns null for a missing key, so the next call or GetValue
-                // throws NullReferenceException; the catch below is what reports a missing
-                // install.
-                RegistryKey clientKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE").OpenSubKey("Autodesk").OpenSubKey("Revit").OpenSubKey(subPath);
-                wsmFilepath = (string)clientKey.GetValue("InstallLocation");
+                // OpenSubKey returns null for a missing key, so GetValue throws
+                // NullReferenceException; the catch below is what reports a missing install.
+                using (RegistryKey clientKey = Registry.LocalMachine.OpenSubKey(@"SOFTWARE\Autodesk\Revit\" + subPath))
+                {
+                    // A missing InstallLocation value keeps the add-in's own folder.
+                    wsmFilepath = (string)clientKey.GetValue("InstallLocation", wsmFilepath);
+                }
             }
             catch (Exception ex)
             {
@@ -54,8 +55,6 @@ namespace WorksharingCommand
                 return Result.Failed;
             }
 
-            // If InstallLocation is absent, GetValue returns null and Path.Combine throws
-            // ArgumentNullException here, outside any catch.
             wsmFilepath = Path.Combine(wsmFilepath, wsmFilename);
             // The culture code is passed as the whole command line, e.g. Japanese gives the
             // argument "ja-JP".

@@ -61,8 +61,8 @@ namespace ShareMonitor
         #region Public Methods
 
         /// <summary>
-        /// Blocks until the main form closes; exceptions from the modal loop are swallowed so the
-        /// form is still disposed.
+        /// Blocks until the main form closes; exceptions from the modal loop are written to the log
+        /// so the form is still disposed.
         /// </summary>
         public void Run()
         {
@@ -73,8 +73,9 @@ namespace ShareMonitor
                 {
                     mainform.ShowDialog();
                 }
-                catch (Exception)
+                catch (Exception e)
                 {
+                    WSMLog.writeLog("Error happened in Run() because of " + e.ToString() + ".");
                 }
             }
         }

@@ -107,9 +107,18 @@ namespace ShareMonitor
                     }
                     if (process.Id == currentProcess.Id)
                         continue;
-                    // Reading MainModule can throw for processes this user cannot inspect; the
-                    // catch below then logs and reports no running instance.
-                    string anotherPath = process.MainModule?.FileName;
+                    // Reading MainModule can throw for processes this user cannot inspect; such a
+                    // process is logged and skipped, and the scan goes on.
+                    string anotherPath;
+                    try
+                    {
+                        anotherPath = process.MainModule?.FileName;
+                    }
+                    catch (Exception e)
+                    {
+                        WSMLog.writeLog($"Skip process-{process.Id}: " + e.Message);
+                        continue;
+                    }
                     string myPath = currentProcess.MainModule?.FileName;
                     WSMLog.writeLog("Found another one already running, see details!");
                     WSMLog.writeLog($"Details - another({process.Id}.{anotherPath}) VS me({currentProcess.Id}.{myPath})");

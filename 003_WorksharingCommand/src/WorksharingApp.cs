@@ -54,8 +54,8 @@ namespace WorksharingCommand
                 // availability check.
                 pushButton.AvailabilityClassName = "WorksharingCommand.WorksharingCommand";
 
-                // This is a help topic ID, not a link; how it is resolved is up to the host.
-                ContextualHelp contextHelp = new ContextualHelp(ContextualHelpType.Url, "HID_WSM_STARTING");
+                // This is a help topic ID in the host's help, not a link.
+                ContextualHelp contextHelp = new ContextualHelp(ContextualHelpType.Context, "HID_WSM_STARTING");
                 pushButton.SetContextualHelp(contextHelp);
             }
             catch

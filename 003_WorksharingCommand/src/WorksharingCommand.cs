@@ -26,22 +26,17 @@ namespace WorksharingCommand
             string wsPath = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             try
             {
-                // If any key in this chain is missing, OpenSubKey returns null and the next call
-                // throws. The catch below turns that into Failed.
+                // If the key is missing, OpenSubKey returns null and GetValue throws; the catch
+                // below keeps the add-in's own folder.
                 using (RegistryKey rKey = Registry.LocalMachine
-                                          .OpenSubKey("SOFTWARE")
-                                          .OpenSubKey("Autodesk")
-                                          .OpenSubKey("Revit")
-                                          .OpenSubKey("Worksharing Monitor for Autodesk Revit 2027"))
+                                          .OpenSubKey(@"SOFTWARE\Autodesk\Revit\Worksharing Monitor for Autodesk Revit 2027"))
                 {
-                    // A missing InstallLocation value gives null here, and Path.Combine would then
-                    // throw outside the try.
-                    wsPath = (string)rKey.GetValue("InstallLocation");
+                    // A missing InstallLocation value keeps the add-in's own folder too.
+                    wsPath = (string)rKey.GetValue("InstallLocation", wsPath);
                 }
             }
             catch (Exception)
             {
-                return Result.Failed;
             }
 
             // For example, "C:\Tools\WSM" becomes "C:\Tools\WSM\WorksharingMonitor.exe".

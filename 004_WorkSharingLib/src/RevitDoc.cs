@@ -23,8 +23,10 @@ namespace WorkSharingLib
                 // The id is the Document's hash, so two snapshots of the same Document hash alike,
                 // matching Equals.
                 m_documentId = doc.GetHashCode().ToString();
-                m_worksharingCentralFilename = ModelPathUtils.ConvertModelPathToUserVisiblePath(doc.GetWorksharingCentralModelPath());
+                // The path is read first: a document that is not workshared has no central path to
+                // convert.
                 m_pathName = doc.PathName;
+                m_worksharingCentralFilename = ModelPathUtils.ConvertModelPathToUserVisiblePath(doc.GetWorksharingCentralModelPath());
             }
             catch
             { }
@@ -70,14 +72,17 @@ namespace WorkSharingLib
         }
 
         /// <summary>
-        /// Equal when both wrap the same Document. A null or non-RevitDoc argument throws on
-        /// access, and that is caught and returned as false.
+        /// Equal when both wrap the same Document, or, when either was built from an id alone, when
+        /// the ids match. A null or non-RevitDoc argument throws on access, and that is caught and
+        /// returned as false.
         /// </summary>
         public override bool Equals(object obj)
         {
             RevitDoc rdoc = obj as RevitDoc;
             try
             {
+                if (null == m_doc || null == rdoc.Doc)
+                    return string.Equals(rdoc.DocumentId, m_documentId);
                 return object.Equals(rdoc.Doc, m_doc);
             }
             catch (System.Exception)

@@ -151,7 +151,7 @@ namespace Autodesk.Revit.UI
 {
     public enum Result { Failed = -1, Succeeded = 0, Cancelled = 1 }
 
-    public enum ContextualHelpType { Url }
+    public enum ContextualHelpType { Url, Context }
 
     public interface IExternalApplication
     {

@@ -110,8 +110,18 @@ namespace ShareMonitor.Tests
             Assert.Equal("en-US", new Command003Class().GetCultureString((LanguageType)99));
         }
 
+        private static Process[] MonitorsBesideTheAddIn()
+        {
+            string exe = Path.Combine(Path.GetDirectoryName(typeof(Command003Class).Assembly.Location), "WorksharingMonitor.exe");
+            return Process.GetProcesses().Where(p =>
+            {
+                try { return File.ReadAllText("/proc/" + p.Id + "/cmdline").Contains(exe); }
+                catch (Exception) { return false; }
+            }).ToArray();
+        }
+
         [Fact]
-        public void MissingInstallKeyFailsAndWritesTheJournal()
+        public void MissingInstallKeyFailsAndWritesTheJournalWhileTheRibbonCommandUsesItsOwnFolder()
         {
             RegistryKey key = Registry.LocalMachine.CreateSubKey(KeyPath);
             object installed = key.GetValue("InstallLocation");
@@ -123,12 +133,16 @@ namespace ShareMonitor.Tests
             {
                 Assert.Equal(Result.Failed, new Command001Class().Execute(Host(LanguageType.German)));
                 string message = string.Empty;
-                Assert.Equal(Result.Failed, new Command003Class().Execute(
+                Assert.Equal(Result.Succeeded, new Command003Class().Execute(
                     new ExternalCommandData { Application = Host(LanguageType.German) }, ref message, new ElementSet()));
+                // The test build puts the monitor beside the add-in, and 003 starts it from there.
+                Assert.True(WaitFor(() => 0 < MonitorsBesideTheAddIn().Length));
             }
             finally
             {
                 Console.SetOut(console);
+                foreach (Process monitor in MonitorsBesideTheAddIn())
+                    monitor.Kill();
                 if (null != installed)
                     Registry.LocalMachine.CreateSubKey(KeyPath).SetValue("InstallLocation", installed);
             }

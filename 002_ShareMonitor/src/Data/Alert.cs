@@ -108,6 +108,8 @@ namespace ShareMonitor.Data
         public override bool Equals(object destination)
         {
             Alert _d = destination as Alert;
+            if (null == _d)
+                return false;
             // The two network-disconnect kinds count as the same alert, so only one of them is
             // kept in a list.
             if ((AlertType.DisNetworkHasPage == _d.Type&& AlertType.DisNetworkNoPage == this.Type)

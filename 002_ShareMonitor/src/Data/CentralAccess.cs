@@ -503,15 +503,14 @@ namespace ShareMonitor.Data
 
         public override Int32 GetHashCode()
         {
-            return base.GetHashCode();
+            return ID.GetHashCode();
         }
 
         public override bool Equals(Object obj)
         {
             CentralAccess access = obj as CentralAccess;
-            // Records are equal by ID alone, while the hash comes from the base class, so
-            // hash-based collections may not treat equal records as the same key.
-            return access.ID == ID;
+            // Records are equal by ID alone, and the hash comes from the ID too.
+            return null != access && access.ID == ID;
         }
 
         /// <summary>

@@ -317,8 +317,10 @@ namespace ShareMonitor.Data
                         foreach (Alert alert in m_linkSet[i].AlertSet)
                         {
                             // The counters are decremented before the balloons close, so the
-                            // summary alert turns Update once the last matching link is gone.
-                            SubNumber(alert);
+                            // summary alert turns Update once the last matching link is gone;
+                            // an alert resolved earlier was decremented then.
+                            if (RecordStatus.Close != alert.Status)
+                                SubNumber(alert);
                             if (AlertType.InvalidBuild == alert.Type || AlertType.InvalidSlogHeader == alert.Type || AlertType.NoFile == alert.Type)
                             {
                                 BalloonMessagesDlg.CloseBalloonMessage(Utility.AlertTypeToBalloonMessageType(alert.Type), alert.UId);

@@ -210,26 +210,17 @@ namespace ShareMonitor.Data
             RegistryKey wmKey = null;
             try
             {
-                // OpenSubKey returns null for a missing key, so a break anywhere in this chain
-                // throws and is swallowed, leaving wmKey null so the 32-bit registry view below is
-                // tried.
-                wmKey = baseKey.OpenSubKey("Software")
-                                    .OpenSubKey("Autodesk")
-                                    .OpenSubKey("Revit")
-                                    .OpenSubKey("Worksharing Monitor for Autodesk Revit 2027");
+                // The whole path is opened at once, so no intermediate key is left open; a missing
+                // key anywhere on it leaves wmKey null, and the 32-bit registry view below is tried.
+                wmKey = baseKey.OpenSubKey(@"Software\Autodesk\Revit\Worksharing Monitor for Autodesk Revit 2027");
             }
             catch (Exception ex)
             { }
             if (null == wmKey)
             {
-                // This second chain is not guarded, so a missing key here throws to the caller. If
-                // only the last key is missing, the method returns null, and the caller's next
-                // GetValue throws inside its own try.
-                wmKey = baseKey.OpenSubKey("Software")
-                                        .OpenSubKey("Wow6432Node")
-                                        .OpenSubKey("Autodesk")
-                                        .OpenSubKey("Revit")
-                                        .OpenSubKey("Worksharing Monitor for Autodesk Revit 2027");
+                // A missing key here makes the method return null, and the caller's next GetValue
+                // throws inside its own try.
+                wmKey = baseKey.OpenSubKey(@"Software\Wow6432Node\Autodesk\Revit\Worksharing Monitor for Autodesk Revit 2027");
             }
             return wmKey;
         }
@@ -243,10 +234,7 @@ namespace ShareMonitor.Data
 
             // CreateSubKey opens the key or creates it, so saving works on first run. Settings are
             // only ever written to CurrentUser, never LocalMachine.
-            RegistryKey rootKey = Registry.CurrentUser.CreateSubKey("Software")
-                .CreateSubKey("Autodesk")
-                .CreateSubKey("Revit")
-                .CreateSubKey("Worksharing Monitor for Autodesk Revit 2027");
+            RegistryKey rootKey = Registry.CurrentUser.CreateSubKey(@"Software\Autodesk\Revit\Worksharing Monitor for Autodesk Revit 2027");
             try
             {
                 // Every value is written as a DWord, which is the only kind the (int) casts in the

@@ -304,8 +304,10 @@ namespace ShareMonitor.Data
             }
 
             // Setting the property rather than the field runs the Close handling only when the
-            // value is Close; with New it just records the status.
-            RecordStatus = RecordStatus.New;
+            // value is Close; with New it just records the status. A link closed during the read
+            // stays closed.
+            if (RecordStatus.Close != m_linkStatus)
+                RecordStatus = RecordStatus.New;
             m_isFirstReadingSlog = false;
             m_isInitialized = true;
             // Clearing the task last lets Refresh tell "first read in progress" from "first read

@@ -98,6 +98,7 @@ public class SlogRecord
     public SlogRecord(string gid, DateTime time, string slogTag, string slogContent)
     {
         m_uid = gid;
+        m_time = time;
         m_tag = slogTag;
         m_content = slogContent;
 

@@ -176,6 +176,8 @@ namespace ShareMonitor.Files
                     return false;
 
                 m_fileStream = new FileStream(m_path, FileMode.Open, FileAccess.Write, FileShare.ReadWrite);
+                // A writer made at the end of a non-empty file writes no byte-order mark there.
+                m_fileStream.Seek(0, SeekOrigin.End);
                 StreamWriter txtWriter = new StreamWriter(m_fileStream, m_encoding);
                 txtWriter.AutoFlush = true;
 

@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
@@ -51,7 +52,7 @@ namespace ShareMonitor.Files
 
         public override bool ReadFile( CancellationToken cancellationToken = default )
         {
-            if( !base.ReadFile() )
+            if( !base.ReadFile( cancellationToken ) )
             {
                 return false;
             }
@@ -108,12 +109,12 @@ namespace ShareMonitor.Files
 
                             if( match.Success )
                             {
-                                double limit = Convert.ToDouble(
-                                    match.Groups[ "limitConstant" ].Value,
-                                    Utility.CultureForNumber );
-                                // A zero or negative limit is ignored, so the current WaitingLimit
-                                // stays.
-                                if( limit > 0 )
+                                double limit;
+                                // A value that is not a number, or a zero or negative limit, is
+                                // ignored, so the current WaitingLimit stays.
+                                if( double.TryParse( match.Groups[ "limitConstant" ].Value,
+                                    NumberStyles.Float | NumberStyles.AllowThousands,
+                                    Utility.CultureForNumber, out limit ) && limit > 0 )
                                 {
                                     ShareOptions.General.WaitingLimit = limit;
                                 }

@@ -49,8 +49,7 @@ namespace ShareMonitor.Files
 
         public override bool ReadFile(CancellationToken cancellationToken = default)
         {
-            // The given token is not passed on, so this read cannot be cancelled.
-            bool result = base.ReadFile(default(CancellationToken));
+            bool result = base.ReadFile(cancellationToken);
             if (!result)
                 return false;
 
@@ -66,9 +65,9 @@ namespace ShareMonitor.Files
             
             foreach (string str in list)
             {
-                // Parsing stops at the first line that does not match, so later lines are ignored.
+                // A line that does not match is skipped; the last matching line gives the progress.
                 if (!m_Regex.Match(str).Success)
-                    return;
+                    continue;
 
                 int value = Convert.ToInt32(m_Regex.Match(str).Groups["number"].Value, Utility.CultureForNumber);
                 int value_progress = m_high - m_low;

@@ -456,6 +456,11 @@ namespace ShareMonitor.Files
             }
         }
 
+        private static string LineAt(List<string> str, int index)
+        {
+            return index < str.Count ? str[index] : string.Empty;
+        }
+
         /// <summary>
         /// Handles the single-line session events and the multi-line session head; returns true
         /// only when the line was used.
@@ -475,10 +480,9 @@ namespace ShareMonitor.Files
                 SessionHead head = new SessionHead();
 
                 // A session head is read as seven lines in a row (header line plus user, build,
-                // journal, host, server, central); fewer than seven lines left from this point
-                // will throw, and ReadFile turns that into false.
-                string headStr = str[currentLine] + "\n" + str[currentLine + 1] + "\n" + str[currentLine + 2] + "\n" + str[currentLine + 3]
-                    + "\n" + str[currentLine + 4] + "\n" + str[currentLine + 5] + "\n" + str[currentLine + 6];
+                // journal, host, server, central); a line past the end reads as empty.
+                string headStr = str[currentLine] + "\n" + LineAt(str, currentLine + 1) + "\n" + LineAt(str, currentLine + 2) + "\n" + LineAt(str, currentLine + 3)
+                    + "\n" + LineAt(str, currentLine + 4) + "\n" + LineAt(str, currentLine + 5) + "\n" + LineAt(str, currentLine + 6);
                 Regex r = new Regex(m_head);
                 Match mr = r.Match(headStr);
                 if (mr.Success)
@@ -505,21 +509,19 @@ namespace ShareMonitor.Files
                     else
                         head.Server = server;
                         
-                    string localStr = str[currentLine + 7];
+                    string localStr = LineAt(str, currentLine + 7);
                     Regex local = new Regex(m_localPath);
                     Regex timer = new Regex(m_timer);
                     Regex localBias = new Regex(m_localTimeBias);
                     // The optional local, timer and timebias lines decide how far to move on: 9
                     // lines past the head start when local is present, 8 when only the timer is.
-                    // In the first case the following lines are read without checking there are
-                    // enough.
                     if (local.Match(localStr).Success)
                     {
                         head.LocalPath = local.Match(localStr).Groups["LocalPath"].Value;
-                        localStr = str[currentLine + 8];
+                        localStr = LineAt(str, currentLine + 8);
                         if (timer.Match(localStr).Success)
                             head.Timer = timer.Match(localStr).Groups["Timer"].Value;
-                        localStr = str[currentLine + 9];
+                        localStr = LineAt(str, currentLine + 9);
                         if (localBias.Match(localStr).Success)
                             head.LocalTimeBias = localBias.Match(localStr).Groups["LocalTime"].Value;
                         currentLine = currentLine + 9;
@@ -529,7 +531,7 @@ namespace ShareMonitor.Files
                         if (timer.Match(localStr).Success)
                         {
                             head.Timer = timer.Match(localStr).Groups["Timer"].Value;
-                            localStr = str[currentLine + 8];
+                            localStr = LineAt(str, currentLine + 8);
                             if (localBias.Match(localStr).Success)
                                 head.LocalTimeBias = localBias.Match(localStr).Groups["LocalTime"].Value;
                             currentLine = currentLine + 8;

@@ -596,6 +596,11 @@ namespace ShareMonitor.Performance
         Win32API._FILETIME m_currentKernelTime;
         Win32API._FILETIME m_currentUserTime;
 
+        private static UInt64 Ticks(Win32API._FILETIME time)
+        {
+            return ((UInt64)time.dwHighDateTime << 32) + time.dwLowDateTime;
+        }
+
         /// <summary>
         /// The first call compares against zeroed previous times, so it covers the time since boot.
         /// After that, each call covers the time since the previous call.
@@ -606,13 +611,10 @@ namespace ShareMonitor.Performance
             {
                 Win32API.GetSystemTimes(ref m_currentIdleTime, ref m_currentKernelTime, ref m_currentUserTime);
 
-                UInt64 idle = (UInt64)(m_currentIdleTime.dwHighDateTime - m_preIdleTime.dwHighDateTime) * UInt32.MaxValue +
-                    (UInt64)(m_currentIdleTime.dwLowDateTime - m_preIdleTime.dwLowDateTime);
+                UInt64 idle = Ticks(m_currentIdleTime) - Ticks(m_preIdleTime);
 
-                UInt64 kernelAndUser = (UInt64)(m_currentKernelTime.dwHighDateTime - m_preKernelTime.dwHighDateTime) * UInt32.MaxValue +
-                    (UInt64)(m_currentKernelTime.dwLowDateTime - m_preKernelTime.dwLowDateTime) +
-                    (UInt64)(m_currentUserTime.dwHighDateTime - m_preUserTime.dwHighDateTime) * UInt32.MaxValue +
-                    (UInt64)(m_currentUserTime.dwLowDateTime - m_preUserTime.dwLowDateTime);
+                UInt64 kernelAndUser = Ticks(m_currentKernelTime) - Ticks(m_preKernelTime) +
+                    Ticks(m_currentUserTime) - Ticks(m_preUserTime);
 
                 m_preIdleTime = m_currentIdleTime;
                 m_preKernelTime = m_currentKernelTime;

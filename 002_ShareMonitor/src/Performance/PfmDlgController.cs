@@ -86,13 +86,14 @@ namespace ShareMonitor.Performance
         }
 
         /// <summary>
-        /// When UnseenLocation lies beyond (10000, 10000) on either axis it is doubled; otherwise
-        /// the far point itself is used.
+        /// When the working area's far corner lies beyond (10000, 10000) on either axis it is
+        /// doubled; otherwise the far point itself is used.
         /// </summary>
         static PfmDlgController()
         {
             UnseenLocation = new Point();
-            System.Windows.Forms.Screen.GetWorkingArea(UnseenLocation);
+            Rectangle workingArea = System.Windows.Forms.Screen.GetWorkingArea(UnseenLocation);
+            UnseenLocation = new Point(workingArea.Right, workingArea.Bottom);
 
             if (UnseenLocation.X > m_farPoint.X || UnseenLocation.Y > m_farPoint.Y)
             {

@@ -267,11 +267,11 @@ namespace ShareMonitor.Performance
                 }
             }
 
-            WaitHandle[] waitHandles = doneEvents.ToArray();
-
-            // WaitAll accepts at most 64 handles, so more distinct servers make it throw and end
-            // the batch early.
-            WaitHandle.WaitAll(waitHandles);
+            // Each ping is waited for in turn, since WaitAll accepts at most 64 handles.
+            foreach (ManualResetEvent doneEvent in doneEvents)
+            {
+                doneEvent.WaitOne();
+            }
         }
 
         /// <summary>

@@ -260,19 +260,20 @@ namespace ShareMonitor.UI
 
       /// <summary>
       /// Each tooltip is set and then cleared to an empty string, so no tooltip text is left on
-      /// these labels.
+      /// these labels. The tooltips go into components, so they are disposed with the balloon.
       /// </summary>
       private void BalloonMessagesDlg_Load(object sender, EventArgs e)
       {
-         ToolTip toolTip = new ToolTip();
+         components = new Container();
+         ToolTip toolTip = new ToolTip(components);
          toolTip.SetToolTip(m_labelNotifactionTitle, "Title");
          toolTip.SetToolTip(m_labelNotifactionTitle, string.Empty);
 
-         ToolTip toolTip1 = new ToolTip();
+         ToolTip toolTip1 = new ToolTip(components);
          toolTip1.SetToolTip(m_labelNotificationContent, "Content");
          toolTip1.SetToolTip(m_labelNotificationContent, string.Empty);
 
-         ToolTip toolTip2 = new ToolTip();
+         ToolTip toolTip2 = new ToolTip(components);
          toolTip2.SetToolTip(m_labelforCFA, "Central File Access");
          toolTip2.SetToolTip(m_labelforCFA, string.Empty);
       }
@@ -537,6 +538,11 @@ namespace ShareMonitor.UI
          if (disposing && (components != null))
          {
             components.Dispose();
+         }
+         // A balloon closed before its timer ticked stops the timer here.
+         if (disposing && (m_timer != null))
+         {
+            m_timer.Dispose();
          }
          base.Dispose(disposing);
       }

@@ -97,7 +97,12 @@ namespace ShareMonitor.UI
                 gr.DrawLine(pen, start2, end2);  
             }  
 
+            gr.Dispose();
+            pen.Dispose();
+            Image oldImage = this.picCPUHistogram.Image;
             this.picCPUHistogram.Image = bitmap;
+            if (null != oldImage)
+                oldImage.Dispose();
             // Convert rounds half to even, so 12.5 shows as 12%.
             int iRes = Convert.ToInt32(value, Utility.CultureForNumber);
             this.labelCPU.Text = iRes.ToString() + "%";

@@ -335,6 +335,9 @@ namespace ShareMonitor.UI
         public void ShowCurve()
         {
             Bitmap aBitmap = RefAndRemoveBackground();
+            // A collapsed box, e.g. on a minimized form, has no picture to draw on.
+            if (null == aBitmap)
+                return;
             Graphics aGraphic = Graphics.FromImage(aBitmap);
 
             // DrawLines needs two or more points, so nothing is drawn until two values are stored.
@@ -356,7 +359,11 @@ namespace ShareMonitor.UI
                 Array.Copy(aPointArray, 0, aPointArray2, 0, j);
                 aGraphic.DrawLines(new Pen(curveColor, curvePenWidth), aPointArray2);
             }
+            aGraphic.Dispose();
+            Image oldImage = picCurveShow.Image;
             picCurveShow.Image = aBitmap;
+            if (null != oldImage)
+                oldImage.Dispose();
         }
 
         /// <summary>

@@ -2203,9 +2203,9 @@ namespace ShareMonitor.UI
 
         protected override void Dispose(bool disposing)
         {
-            if (disposing && m_components != null)
+            if (disposing && components != null)
             {
-                m_components.Dispose();
+                components.Dispose();
             }
             base.Dispose(disposing);
         }

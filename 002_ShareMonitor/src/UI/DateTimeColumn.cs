@@ -23,7 +23,7 @@ namespace ShareMonitor.UI
          {
             // A null template is allowed; any other value that fails the type check throws
             // InvalidCastException.
-            if ((value != null) && !(value.GetType().IsAssignableFrom(typeof(DateTimeCell))))
+            if ((value != null) && !(typeof(DateTimeCell).IsAssignableFrom(value.GetType())))
             {
 
                throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");

@@ -23,7 +23,7 @@ namespace ShareMonitor.UI
          {
             // A null template is accepted; any other value must pass this type check or the setter
             // throws.
-            if ((value != null) && !(value.GetType().IsAssignableFrom(typeof(EndStatusCell))))
+            if ((value != null) && !(typeof(EndStatusCell).IsAssignableFrom(value.GetType())))
             {
                throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");
             }

@@ -235,7 +235,7 @@ namespace ShareMonitor.UI
             format.Trimming = StringTrimming.EllipsisCharacter;
             Rectangle rect = new Rectangle();
             Rectangle bounds = e.Bounds;
-            // Font and hotbrush are created for every row and disposed at the end. Any early
+            // Font, hotbrush and format are created for every row and disposed at the end. Any early
             // return added after this point must dispose them too.
             Font font = new Font(e.Font.FontFamily, e.Font.Size, FontStyle.Regular);
             SolidBrush hotbrush = new SolidBrush(Color.FromArgb(171, 198, 249));
@@ -301,43 +301,53 @@ namespace ShareMonitor.UI
                         ImageList.Draw(e.Graphics, bounds.Left, bounds.Top, listItem.ImageIndex);
                     }
 
-                    // Draw the rest of the text
-                    e.Graphics.DrawString(listItem.Text, font, new SolidBrush(color), rect, format);
+                    using (SolidBrush textBrush = new SolidBrush(color))
+                    {
+                        // Draw the rest of the text
+                        e.Graphics.DrawString(listItem.Text, font, textBrush, rect, format);
 
-                    // Draw the time string
-                    e.Graphics.DrawString(listItem.Time, font, new SolidBrush(color),
-                        bounds.Right - size.Width, bounds.Top);
+                        // Draw the time string
+                        e.Graphics.DrawString(listItem.Time, font, textBrush,
+                            bounds.Right - size.Width, bounds.Top);
+                    }
                 }
             }
             catch
             {
                 // The fallback draws the text at the row's left edge with no icon or trimming.
                 // size keeps whatever was measured before the failure, and may be zero.
-                if (-1 != e.Index)//item not null
+                using (SolidBrush foreBrush = new SolidBrush(e.ForeColor))
+                using (SolidBrush textBrush = new SolidBrush(color))
                 {
-                    e.Graphics.DrawString(listItem.Text, font, new SolidBrush(e.ForeColor),
-                        bounds.Left, bounds.Top);
+                    if (-1 != e.Index)//item not null
+                    {
+                        e.Graphics.DrawString(listItem.Text, font, foreBrush,
+                            bounds.Left, bounds.Top);
 
-                    e.Graphics.DrawString(listItem.Time, font, new SolidBrush(color),
-                        bounds.Right - size.Width, bounds.Top);
-                }
-                else//item is null, draw the control text and item string
-                {
-                    e.Graphics.DrawString(this.Text, font, new SolidBrush(color),
-                        bounds.Left, bounds.Top);
+                        e.Graphics.DrawString(listItem.Time, font, textBrush,
+                            bounds.Right - size.Width, bounds.Top);
+                    }
+                    else//item is null, draw the control text and item string
+                    {
+                        e.Graphics.DrawString(this.Text, font, textBrush,
+                            bounds.Left, bounds.Top);
 
-                    e.Graphics.DrawString(listItem.ToString(), font, new SolidBrush(color),
-                        bounds.Right - size.Width, bounds.Top);
+                        e.Graphics.DrawString(listItem.ToString(), font, textBrush,
+                            bounds.Right - size.Width, bounds.Top);
+                    }
                 }
             }
 
             // Draw a border around the item
-            e.Graphics.DrawRectangle(
-                new Pen(hotbrush),
-                e.Bounds.X - 0.5f,
-                e.Bounds.Y - 1.5f,
-                e.Bounds.Width,
-                e.Bounds.Height);
+            using (Pen borderPen = new Pen(hotbrush))
+            {
+                e.Graphics.DrawRectangle(
+                    borderPen,
+                    e.Bounds.X - 0.5f,
+                    e.Bounds.Y - 1.5f,
+                    e.Bounds.Width,
+                    e.Bounds.Height);
+            }
 
             // The base call comes after the custom drawing, so handlers attached to DrawItem draw
             // on top of it.
@@ -345,6 +355,7 @@ namespace ShareMonitor.UI
 
             font.Dispose();
             hotbrush.Dispose();
+            format.Dispose();
         }
 
         #endregion

@@ -350,12 +350,12 @@ namespace ShareMonitor.UI
         public override DataGridViewCell CellTemplate
         {
             get { return base.CellTemplate; }
-            // The setter accepts null, or a template whose type is ProgressCell or a type
-            // ProgressCell derives from. Any other type throws.
+            // The setter accepts null, or a template that is a ProgressCell or derives from it.
+            // Any other type throws.
             set
             {
                 //Ensure that the cell used for the template is a ProgressCell. 
-                if (value != null && !value.GetType().IsAssignableFrom(typeof(ProgressCell)))
+                if (value != null && !typeof(ProgressCell).IsAssignableFrom(value.GetType()))
                     throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");
                 base.CellTemplate = value;
             }

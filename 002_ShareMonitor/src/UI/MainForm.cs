@@ -468,6 +468,9 @@ namespace ShareMonitor.UI
             }
 
             m_monitor.LinkSet.ClearAlerts();
+            // Performance alerts closed in the loop leave their list even when no other alert
+            // came this tick.
+            Monitor.Performance.ClearAlerts();
 
             // Links are cleared only after the loop, because the loop indexes LinkSet by position.
             if(isLinkDelete)

@@ -81,9 +81,9 @@ namespace ShareMonitor.UI
                                              Color.FromArgb(0xFF,0x66,0x00),
                                              Color.FromArgb(0xFF,0x33,0x00)};
 
-            // Determine the percentage of completion.
+            // Determine the percentage of completion; an empty range puts the marker at the start.
             float percent;
-            percent = (float)(val - min) / (float)(max - min);
+            percent = max == min ? 0f : (float)(val - min) / (float)(max - min);
 
             // Repaint the entire control, if necessary.
 
@@ -133,8 +133,6 @@ namespace ShareMonitor.UI
             lastRect = new Rectangle(rect.X + (int)(rect.Width * percent) - 2, rect.Y + rect.Height - 4, 8, 2);
             graph.FillRectangle(lastBrush, lastRect);
             lastBrush.Dispose();
-
-            graph.Dispose();
         }
 
         #endregion

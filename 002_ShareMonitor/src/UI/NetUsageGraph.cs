@@ -183,6 +183,7 @@ namespace ShareMonitor.UI
             PointF p1 = new PointF(0, HalfPictureHeight);
             PointF p2 = new PointF(picCurveShow.Width, HalfPictureHeight);
             g.DrawLine(markPen, p1, p2);
+            g.Dispose();
             return image;
         }
 
@@ -237,7 +238,11 @@ namespace ShareMonitor.UI
                 Array.Copy(points, 0, points1, 0, pointsCount);
                 DrawPillars(g, new Pen(centralLineColor, penWidth), points1);
             }
+            g.Dispose();
+            Image oldImage = picCurveShow.Image;
             picCurveShow.Image = image;
+            if (null != oldImage)
+                oldImage.Dispose();
         }
 
         private void DrawPillars(Graphics graphics, Pen pen, PointPair[] points)
@@ -256,6 +261,8 @@ namespace ShareMonitor.UI
                 rect = new Rectangle(points[i].X, HalfPictureHeight, 4, points[i].Y2);
                 graphics.FillRectangle(new SolidBrush(uploadColor), rect);
             }
+            g1.Dispose();
+            image1.Dispose();
         }
 
         /// <summary>

@@ -16,11 +16,11 @@ namespace ShareMonitor.UI
 #pragma warning restore CA1001 // Types that own disposable fields should be disposable
 	{
 		/// <summary>
-		/// Holds only the first alert seen for each type. Because the list is drawn newest first,
-		/// selecting any entry shows the details of the newest alert of that type.
+		/// Holds only the first alert seen for each type; each list entry keeps its own alert in
+		/// gListBoxItemDictionary.
 		/// </summary>
 		private Dictionary<AlertType, Alert> notificationDictionary = new Dictionary<AlertType, Alert>();
-		private Dictionary<GListBox.GListBoxItem, AlertType> gListBoxItemDictionary = new Dictionary<GListBox.GListBoxItem, AlertType>();
+		private Dictionary<GListBox.GListBoxItem, Alert> gListBoxItemDictionary = new Dictionary<GListBox.GListBoxItem, Alert>();
 		/// <summary>
 		/// Shared by all instances and sorted in place by SortAlertList. The timer notices
 		/// additions only through a change in Count.
@@ -124,7 +124,7 @@ namespace ShareMonitor.UI
 			}
 			if (!notificationDictionary.ContainsKey(type))
 				notificationDictionary.Add(type, notification);
-			this.gListBoxItemDictionary.Add(item, type);
+			this.gListBoxItemDictionary.Add(item, notification);
 
 			m_totalNumber++;
 			m_newNumber++;
@@ -143,14 +143,13 @@ namespace ShareMonitor.UI
 		private void ListBox_SelectedValueChanged(object sender, EventArgs e)
 		{
 			GListBox.GListBoxItem item = (GListBox.GListBoxItem)this.m_listBox.SelectedItem;
-			Dictionary<GListBox.GListBoxItem, AlertType>.Enumerator em = this.gListBoxItemDictionary.GetEnumerator();
+			Dictionary<GListBox.GListBoxItem, Alert>.Enumerator em = this.gListBoxItemDictionary.GetEnumerator();
 			while (em.MoveNext())
 			{
 				if (em.Current.Key == item)
 				{
-					AlertType tp = em.Current.Value;
-					this.m_richTextBox.Text = notificationDictionary[tp].DetailString;
-					this.m_labelDetailHeader.Text = notificationDictionary[tp].ShortString;
+					this.m_richTextBox.Text = em.Current.Value.DetailString;
+					this.m_labelDetailHeader.Text = em.Current.Value.ShortString;
 					break;
 				}
 			}
@@ -240,13 +239,12 @@ namespace ShareMonitor.UI
 				{
 					GListBox.GListBoxItem itm = (GListBox.GListBoxItem)m_listBox.Items[i];
 					string detail = string.Empty;
-					Dictionary<GListBox.GListBoxItem, AlertType>.Enumerator em = this.gListBoxItemDictionary.GetEnumerator();
+					Dictionary<GListBox.GListBoxItem, Alert>.Enumerator em = this.gListBoxItemDictionary.GetEnumerator();
 					while (em.MoveNext())
 					{
 						if (em.Current.Key == itm)
 						{
-							AlertType tp = em.Current.Value;
-							detail = notificationDictionary[tp].DetailString;
+							detail = em.Current.Value.DetailString;
 							break;
 						}
 					}
@@ -266,6 +264,10 @@ namespace ShareMonitor.UI
 			if (disposing && components != null)
 			{
 				components.Dispose();
+			}
+			if (disposing && m_formTimer != null)
+			{
+				m_formTimer.Dispose();
 			}
 			base.Dispose(disposing);
 		}

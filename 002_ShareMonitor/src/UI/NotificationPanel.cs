@@ -701,9 +701,9 @@ namespace ShareMonitor.UI
         {
             if (disposing)
             {
-                if (m_components != null)
+                if (components != null)
                 {
-                    m_components.Dispose();
+                    components.Dispose();
                 }
             }
             base.Dispose(disposing);

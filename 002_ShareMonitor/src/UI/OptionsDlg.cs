@@ -66,9 +66,10 @@ namespace ShareMonitor.UI
             // Both radio buttons are in one group, so checking one clears the other. If both
             // stored flags are true, the Disappear assignment runs last and wins.
             radioButtonSUC.Checked        = ShareOptions.General.IsStay;
-            // Changing this raises RadioButtonDisappear_CheckedChanged, which enables or disables
-            // the seconds box.
+            // The seconds box is editable only in Disappear mode; the CheckedChanged handler keeps it
+            // so afterwards, but is not raised when the state stays as it was.
             radioButtonDisappear.Checked  = ShareOptions.General.IsDisappear;
+            numericUpDownSecond.Enabled   = radioButtonDisappear.Checked;
             // NumericUpDown throws if the value is outside its 3 to 30 range, so the stored Second
             // must stay within it.
             numericUpDownSecond.Value     = ShareOptions.General.Second;

@@ -99,13 +99,11 @@ namespace ShareMonitor.UI
     /// <summary>
     public override object Clone()
     {
-      ProgressCell progressCell;
-      Type type = this.GetType();
-      if (type == (new ProgressCell()).GetType())
-        progressCell = new ProgressCell();
-      else
-        progressCell = (ProgressCell)Activator.CreateInstance(type);
-      base.Clone();
+      // The base creates the runtime type and copies the cell's style, tag and value.
+      ProgressCell progressCell = (ProgressCell)base.Clone();
+      progressCell.m_stepStage = m_stepStage;
+      progressCell.m_hasSTCPair = m_hasSTCPair;
+      progressCell.m_percent = m_percent;
       return progressCell;
     }
 

@@ -245,13 +245,17 @@ namespace ShareMonitor.UI
             break;
           }
       }
-      e.Graphics.FillRectangle(new SolidBrush(barColor), new Rectangle(e.ClipRectangle.X + 1,
-                                                                       e.ClipRectangle.Y + 1,
-                                                                       (int)(e.ClipRectangle.Width * percent) - 2,
-                                                                       e.ClipRectangle.Height - 2));
+      // The bar, frame and dividers are laid out on the whole control, whatever part is repainted.
+      Rectangle bounds = this.ClientRectangle;
+      SolidBrush barBrush = new SolidBrush(barColor);
+      Pen blackPen = new Pen(Color.Black);
+      e.Graphics.FillRectangle(barBrush, new Rectangle(bounds.X + 1,
+                                                       bounds.Y + 1,
+                                                       (int)(bounds.Width * percent) - 2,
+                                                       bounds.Height - 2));
 
-      e.Graphics.DrawRectangle(new Pen(new SolidBrush(Color.Black)), new Rectangle(e.ClipRectangle.Location,
-                                             new Size(e.ClipRectangle.Size.Width - 1, e.ClipRectangle.Height - 1)));
+      e.Graphics.DrawRectangle(blackPen, new Rectangle(bounds.Location,
+                                             new Size(bounds.Size.Width - 1, bounds.Height - 1)));
 
       int stageCount = 0;
       if (updateStage)
@@ -272,12 +276,15 @@ namespace ShareMonitor.UI
       }
       for (int i = 1; i <= stageCount; i++)
       {
-        e.Graphics.DrawLine(new Pen(new SolidBrush(Color.Black)),
-                            new Point(e.ClipRectangle.Location.X + (i - 1) * (e.ClipRectangle.Width / stageCount) - 1,
-                                      e.ClipRectangle.Y),
-                            new Point(e.ClipRectangle.Location.X + (i - 1) * (e.ClipRectangle.Width / stageCount) - 1,
-                                      e.ClipRectangle.Y + e.ClipRectangle.Height));
+        e.Graphics.DrawLine(blackPen,
+                            new Point(bounds.Location.X + (i - 1) * (bounds.Width / stageCount) - 1,
+                                      bounds.Y),
+                            new Point(bounds.Location.X + (i - 1) * (bounds.Width / stageCount) - 1,
+                                      bounds.Y + bounds.Height));
       }
+
+      barBrush.Dispose();
+      blackPen.Dispose();
 
       base.OnPaint(e);
     }

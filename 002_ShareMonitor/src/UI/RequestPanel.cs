@@ -278,12 +278,12 @@ public class RequestPanel : CollapsibleControl
 				DeleteRow(item);
 				// Every request is removed before the same listing test is applied again, so rows
 				// follow the new user name. The test here omits the Open check that AddRows uses.
-				// The indexer throws KeyNotFoundException if the request's UId has no session
-				// head.
+				// A request whose session head is unknown is listed as having no monitor.
 				if (RecordStatus.Close != item.RecordStatus && ((item.ContainUser(link.UserName) && string.Compare(item.Sender, link.UserName, ignoreCase: true) != 0) || (!item.ContainUser(link.UserName) && string.Compare(item.Sender, link.UserName, ignoreCase: true) == 0)) && (ERStatus.Pending == item.Status || ERStatus.Granted == item.Status || ERStatus.Redirected == item.Status))
 				{
-					SessionHead sessionHead = link.SessionHeadDic[item.UId];
-					bool isMonitorOpen = sessionHead.IsMonitorOpen;
+					bool isMonitorOpen = false;
+					if (link.SessionHeadDic.ContainsKey(item.UId))
+						isMonitorOpen = link.SessionHeadDic[item.UId].IsMonitorOpen;
 					AddRow(item, isMonitorOpen);
 				}
 			}
@@ -505,11 +505,10 @@ public class RequestPanel : CollapsibleControl
 
 	protected override void Dispose(bool disposing)
 	{
-		// Only m_components is disposed here. It is never assigned, while the tooltip is
-		// registered with components.
-		if (disposing && m_components != null)
+		// The tooltip is registered with components, so that container is disposed.
+		if (disposing && components != null)
 		{
-			m_components.Dispose();
+			components.Dispose();
 		}
 		base.Dispose(disposing);
 	}

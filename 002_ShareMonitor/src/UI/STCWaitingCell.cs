@@ -29,7 +29,7 @@ namespace ShareMonitor.UI
       {
         // Ensure that the cell used for the template is a STCWaitingCell.
         if ((value != null) &&
-            !value.GetType().IsAssignableFrom(typeof(STCWaitingCell)))
+            !typeof(STCWaitingCell).IsAssignableFrom(value.GetType()))
         {
           throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");
         }
@@ -53,15 +53,8 @@ namespace ShareMonitor.UI
     /// <summary>
     public override object Clone()
     {
-      STCWaitingCell STCWaitingCell;
-      Type type = this.GetType();
-      if (type == (new STCWaitingCell()).GetType())
-        STCWaitingCell = new STCWaitingCell();
-      else
-        STCWaitingCell = (STCWaitingCell)Activator.CreateInstance(type);
-      base.Clone();
-
-      return STCWaitingCell;
+      // The base creates the runtime type and copies the cell's style, tag and value.
+      return base.Clone();
     }
 
     /// <summary>

@@ -27,7 +27,7 @@ namespace ShareMonitor.UI
       {
         // Ensure that the cell used for the template is a StepTimeCell.
         if ((value != null) &&
-            !value.GetType().IsAssignableFrom(typeof(StepTimeCell)))
+            !typeof(StepTimeCell).IsAssignableFrom(value.GetType()))
         {
           throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");
         }
@@ -73,13 +73,9 @@ namespace ShareMonitor.UI
     /// <summary>
     public override object Clone()
     {
-      StepTimeCell progressCell;
-      Type type = this.GetType();
-      if (type == (new StepTimeCell()).GetType())
-        progressCell = new StepTimeCell();
-      else
-        progressCell = (StepTimeCell)Activator.CreateInstance(type);
-      base.Clone();
+      // The base creates the runtime type and copies the cell's style, tag and value.
+      StepTimeCell progressCell = (StepTimeCell)base.Clone();
+      progressCell.m_isDisplayWaiting = m_isDisplayWaiting;
       return progressCell;
     }
 
@@ -99,16 +95,17 @@ namespace ShareMonitor.UI
     /// <summary>
     protected override void Paint(System.Drawing.Graphics graphics, System.Drawing.Rectangle clipBounds, System.Drawing.Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
     {
-      graphics.FillRectangle(new SolidBrush(cellStyle.BackColor), cellBounds);
+      SolidBrush backBrush = new SolidBrush(cellStyle.BackColor);
+      graphics.FillRectangle(backBrush, cellBounds);
+      backBrush.Dispose();
 
       PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
 
       string time = String.Empty;
       try
       {
-        // A non-string formatted value makes the cast throw, and time stays empty. A null
-        // formatted value yields null.
-        time = (string)(formattedValue);
+        // The formatted value is the int step time; a null formatted value shows no text.
+        time = (null == formattedValue) ? String.Empty : formattedValue.ToString();
       }
       catch (Exception) { }
 
@@ -117,7 +114,11 @@ namespace ShareMonitor.UI
 
       StringFormat stepTimeFormat = new StringFormat();
       stepTimeFormat.Trimming = StringTrimming.EllipsisWord;
-
+      SolidBrush foreBrush = new SolidBrush(cellStyle.ForeColor);
+      graphics.DrawString(time, cellStyle.Font, foreBrush,
+          new Rectangle(new Point(cellBounds.X, cellBounds.Y + (cellBounds.Height - txtSize.Height) / 2 + 1), new Size(cellBounds.Width, txtSize.Height)), stepTimeFormat);
+      foreBrush.Dispose();
+      stepTimeFormat.Dispose();
     }
   }
 }

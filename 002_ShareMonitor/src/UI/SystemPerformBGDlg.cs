@@ -84,8 +84,8 @@ namespace ShareMonitor.UI
         private IAccessible ExtHitTest(AccessibleObject host, Point pnt)
         {
             // Depth-first: the first child subtree that returns a match wins. A node with children
-            // is returned once all of them fail, so only a childless node reaches the bounds test
-            // and accHitTest.
+            // is returned once all of them fail if the point lies within it, so only a childless
+            // node reaches the bounds test and accHitTest.
             int count = host.GetChildCount();
             for (int i = 0; i < count; ++i)
             {
@@ -105,7 +105,7 @@ namespace ShareMonitor.UI
             }
             if (0 < count)
             {
-                return host;
+                return host.Bounds.Contains(pnt) ? host : null;
             }
             // Bounds is this dialog's rectangle, not the host's.
             if (Bounds.Contains(pnt))
@@ -136,6 +136,7 @@ namespace ShareMonitor.UI
                 Application.AddMessageFilter(this);
             else
                 Application.RemoveMessageFilter(this);
+            base.OnVisibleChanged(e);
         }
 
         /// <summary>

@@ -143,6 +143,7 @@ namespace ShareMonitor.UI
         /// シンプルモードのコンストラクタ
         /// </summary>
         public SystemPerformBaseDlg()
+            : this(false)
         {
         }
 

@@ -7,26 +7,18 @@ namespace ShareMonitor.UI
     public class TimeSpanCell : DataGridViewCell
     {
         private string m_timeSpan = string.Empty;
+        private static readonly Font m_font = new Font("Arial", 8.25f, GraphicsUnit.Point);
         public TimeSpanCell()
         {
         }
         /// <summary>
-        /// Creates a new instance of the runtime type so subclasses clone as themselves; a subclass
-        /// needs a public parameterless constructor for Activator.
+        /// The base creates the runtime type, so subclasses clone as themselves (a subclass needs
+        /// a public parameterless constructor), and copies the cell's style, tag and value.
         /// </summary>
         public override object Clone()
         {
-            TimeSpanCell cell;
-            Type type = GetType();
-            if (type == new TimeSpanCell().GetType())
-            {
-                cell = new TimeSpanCell();
-            }
-            else
-            {
-                cell = (TimeSpanCell)Activator.CreateInstance(type);
-            }
-            base.Clone();
+            TimeSpanCell cell = (TimeSpanCell)base.Clone();
+            cell.m_timeSpan = m_timeSpan;
             return cell;
         }
         public override Type FormattedValueType
@@ -46,7 +38,7 @@ namespace ShareMonitor.UI
             DataGridViewPaintParts paintParts)
         {
             // The font is forced to 8.25 pt Arial on every paint, whatever the column style sets.
-            cellStyle.Font = new Font("Arial", 8.25f, GraphicsUnit.Point);
+            cellStyle.Font = m_font;
             Brush backBrush; Brush foreBrush;
             if (Selected)
             {
@@ -62,8 +54,8 @@ namespace ShareMonitor.UI
 
             PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
             
-            // formattedValue must be a TimeSpan; the cast throws for null or any other type.
-            string aString = Utility.GetTimeSpanString((TimeSpan)formattedValue);
+            // A cell without a TimeSpan, such as the new-row line, shows no text.
+            string aString = formattedValue is TimeSpan ? Utility.GetTimeSpanString((TimeSpan)formattedValue) : string.Empty;
             Size textSize = MeasureTextSize(graphics, aString, cellStyle.Font, TextFormatFlags.Default);
 
             StringFormat strFormat = new StringFormat();
@@ -72,6 +64,9 @@ namespace ShareMonitor.UI
             graphics.DrawString(aString,cellStyle.Font,foreBrush,
                 new Rectangle(new Point(cellBounds.X, cellBounds.Y+ (cellBounds.Height - textSize.Height) / 2 +1),new Size(cellBounds.Width, textSize.Height)),strFormat);
 
+            strFormat.Dispose();
+            foreBrush.Dispose();
+            backBrush.Dispose();
         }
     }
 }

@@ -24,7 +24,7 @@ namespace ShareMonitor.UI
             {
                 // Ensure that the cell used for the template is a TimeSpanCell.
                 if (value != null &&
-                    !value.GetType().IsAssignableFrom(typeof(TimeSpanCell)))
+                    !typeof(TimeSpanCell).IsAssignableFrom(value.GetType()))
                 {
                     throw new InvalidCastException("This type doesn't belong to DataGridViewQuickTextBoxCell");
                 }

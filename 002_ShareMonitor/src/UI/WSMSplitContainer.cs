@@ -103,9 +103,8 @@ namespace ShareMonitor.UI
             WSMSplitContainer visibleNestedChild = BottomChildControl as WSMSplitContainer;
             if (visibleNestedChild != null)
             {
-               // This writes the field directly, so only the container one level down is updated.
-               // IsParentControlResizing goes through the property and so reaches the whole chain.
-               visibleNestedChild.m_isParentFormResizing = value;
+               // Going through the property reaches the whole chain, as IsParentControlResizing does.
+               visibleNestedChild.IsParentFormResizing = value;
             }
             m_isParentFormResizing = value;
          }
