@@ -144,6 +144,13 @@ namespace ShareMonitor.Tests
             Assert.True(RefreshUntil(link, () => link.SessionHeadDic[Alice].IsCurrentUser));
             string host = Dns.GetHostEntry(Dns.GetHostName()).HostName;
             Assert.True(RefreshUntil(link, () => File.ReadAllText(slog, Encoding.Unicode).Contains(">WM:" + host)));
+            // The registration is appended without a byte-order mark of its own.
+            Assert.DoesNotContain("\uFEFF", File.ReadAllText(slog, Encoding.Unicode), StringComparison.Ordinal);
+
+            // A session head that ends the lines read, without the optional local and timer lines.
+            string dave = Guid.NewGuid().ToString("N").Substring(0, 8);
+            Append(slog, Head(dave, DateTime.Now, "dave", "ws-dave", link.CentralFile, "/dave/Tower.rvt").Take(7).ToArray());
+            Assert.True(RefreshUntil(link, () => link.SessionHeadDic.ContainsKey(dave)));
 
             link.WriteCloseSession();
             Assert.Contains("<WM:Session", File.ReadAllText(slog, Encoding.Unicode));

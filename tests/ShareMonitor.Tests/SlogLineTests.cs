@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using ShareMonitor.Data;
 using ShareMonitor.Performance;
 using Xunit;
@@ -35,6 +36,7 @@ namespace ShareMonitor.Tests
 
             SlogRecord read = new SlogRecord(written.ToString());
 
+            Assert.Equal(time, written.Time);
             Assert.Equal(time, read.Time);
             Assert.Equal("WM:host", read.Content);
         }
@@ -89,6 +91,17 @@ namespace ShareMonitor.Tests
         }
 
         [Fact]
+        public void ProgressFileSkipsALineThatIsNotProgress()
+        {
+            string prog = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(prog, "2026-12-13 09:20:05.000 sent = 10\nSaving to central\n2026-12-13 09:20:07.000 sent = 60\n");
+            ShareMonitor.Files.ProgressFile file = new ShareMonitor.Files.ProgressFile(prog, 10, 110);
+
+            Assert.True(file.ReadFile());
+            Assert.Equal(50, file.Progress);
+        }
+
+        [Fact]
         public void ErrorLineFailsTheActionAndKeepsTheErrorType()
         {
             CentralAccess access = Line("<STC:Save  Error  \"CRE_CONFLICT\"");
@@ -105,6 +118,30 @@ namespace ShareMonitor.Tests
         {
             Assert.Equal(CAStatus.Cancelled, Line("<RL:Read  UserCancel").Status);
             Assert.Equal(CAStatus.Waiting, Line(">STC  busy").Status);
+        }
+    }
+
+    public class RecordComparisonTests
+    {
+        [Fact]
+        public void RecordsAreNeverEqualToNullAndCopiesShareTheirHash()
+        {
+            Alert alert = new Alert("Short", "Detail") { Type = AlertType.NoFile };
+            CentralAccess access = new CentralAccess("$a1b2c3d4 2026-12-13 09:20:00.052 >Open:Central");
+
+            Assert.False(alert.Equals(null));
+            Assert.False(access.Equals(null));
+            Assert.Single(new HashSet<CentralAccess> { access, CentralAccess.Copy(access) });
+        }
+
+        [Fact]
+        public void UserListKeepsANameThatEndsAnEarlierOne()
+        {
+            Request request = new Request("alice", "jimbob", "a1b2c3d4", Guid.NewGuid(), DateTime.Now, "Pending");
+            request.StatusList.Add(new PartStatus("bob", ERStatus.Pending));
+            request.StatusList.Add(new PartStatus("jimbob", ERStatus.Pending));
+
+            Assert.Equal("jimbob, bob", request.UserString);
         }
     }
 

@@ -115,9 +115,9 @@ namespace ShareMonitor.Data
                     for (int i = 0; i < thisUid.StatusList.Count; i++)
                     {
                         string str = Resources.CommaSpace;
-                        // A substring check, so a name contained in an earlier "name, " entry is
-                        // skipped as a duplicate.
-                        if (!result.Contains(thisUid.StatusList[i].User + str))
+                        // A name counts as listed only when it stands between separators, so a
+                        // name that ends another one is still added.
+                        if (!(str + result).Contains(str + thisUid.StatusList[i].User + str))
                             result = result + thisUid.StatusList[i].User + str;
                     }
                     // Removing two characters assumes CommaSpace is two characters long.
@@ -309,7 +309,9 @@ namespace ShareMonitor.Data
                     if (1 == thisUid.StatusList.Count && ERStatus.Granted == thisUid.Status)
                         thisUid.Status = ERStatus.FullGranted;
 
-                    request.RecordStatus = RecordStatus.Update;
+                    // A reply from a user outside the request's parts keeps the Open mark.
+                    if (RecordStatus.Open != request.RecordStatus || isSourceException)
+                        request.RecordStatus = RecordStatus.Update;
                     request.Status = thisUid.Status;
                     break;
                 case ERStatus.Pending:

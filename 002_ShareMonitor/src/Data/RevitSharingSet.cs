@@ -236,11 +236,11 @@ namespace ShareMonitor.Data
                     // This can be parsed, and the server path we want in random data is just c:\\deletethis2015v6.dll.
                     int index = serverTag.IndexOf('"');
                     int lastIndex = serverTag.LastIndexOf('"');
-                    // With a single quote, index equals lastIndex and Substring returns an empty
+                    // With a single quote, index equals lastIndex and the server is an empty
                     // string, which still goes into the ping list.
                     if (index >= 0 && lastIndex >= 0)
                     {
-                        string server = serverTag.Substring(index + 1, lastIndex - index - 1);
+                        string server = lastIndex > index ? serverTag.Substring(index + 1, lastIndex - index - 1) : string.Empty;
                         servers.Add(server);
                     }
                 }

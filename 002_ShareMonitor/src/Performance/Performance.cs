@@ -430,10 +430,12 @@ namespace ShareMonitor.Performance
 
                 bool isFount = false;
                 // Counter instance names are matched against the adapter description, ignoring
-                // case.
+                // case; instance names carry "[", "]" and "_" where the description has "(", ")",
+                // "#", "/" or "\".
+                string counterName = m_adapterName.Replace('(', '[').Replace(')', ']').Replace('#', '_').Replace('/', '_').Replace('\\', '_');
                 foreach (String instanceName in networkCategory.GetInstanceNames())
                 {
-                    if (String.Compare(m_adapterName, instanceName, true) == 0)
+                    if (String.Compare(counterName, instanceName, true) == 0)
                     {
                         m_dlCounter = new PerformanceCounter("Network Interface", "Bytes Received/sec", instanceName);
                         m_ulCounter = new PerformanceCounter("Network Interface", "Bytes Sent/sec", instanceName);

@@ -54,10 +54,17 @@ namespace ShareMonitor.Performance
                     Ping requestPing = new Ping();
 
                     // The local machine counts as reachable without a ping, compared
-                    // case-insensitively. Only the name returned by GetHostEntry matches, so the
-                    // local machine named in any other form is pinged normally.
+                    // case-insensitively. Only the name returned by GetHostEntry matches, or the
+                    // plain host name when it does not resolve, so the local machine named in any
+                    // other form is pinged normally.
                     string localHostName = System.Net.Dns.GetHostName();
-                    localHostName = System.Net.Dns.GetHostEntry(localHostName).HostName;
+                    try
+                    {
+                        localHostName = System.Net.Dns.GetHostEntry(localHostName).HostName;
+                    }
+                    catch (Exception)
+                    {
+                    }
                     if (string.Compare(pingResult.Server, localHostName, true) == 0)
                     {
                         pingResult.Result = PingResult.Success;

@@ -1509,6 +1509,7 @@ namespace ShareMonitor.UI
             {
                 Font boldFont = new Font(e.Font.FontFamily, e.Font.Size, FontStyle.Bold);
                 DrawingSize boldTextSize = DataGridViewCell.MeasureTextSize(e.Graphics, m_tabControl.TabPages[e.Index].Text, boldFont, TextFormatFlags.ExpandTabs);
+                boldFont.Dispose();
                 // Cleared before the resize, which can repaint at once and come back here.
                 m_isFirst = false;
                 m_tabControl.ItemSize = new DrawingSize(boldTextSize.Width + (int)CommonSetting.ConvertToDpiLength(18f), m_tabControl.ItemSize.Height);
@@ -1540,7 +1541,8 @@ namespace ShareMonitor.UI
             {
                 controlColor = DrawingColor.Black;
             }
-            e.Graphics.FillRectangle(new System.Drawing.SolidBrush(SystemColors.Control), e.Bounds);
+            using (System.Drawing.SolidBrush backBrush = new System.Drawing.SolidBrush(SystemColors.Control))
+                e.Graphics.FillRectangle(backBrush, e.Bounds);
 
             int marginWidth = 0;
             if (pageInfo.IsOutDated)
@@ -1562,7 +1564,9 @@ namespace ShareMonitor.UI
             tabFormat.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
             DrawingSize tabTextSize = DataGridViewCell.MeasureTextSize(e.Graphics, tabName, e.Font, TextFormatFlags.Default);
 
-            e.Graphics.DrawString(tabName, e.Font, new System.Drawing.SolidBrush(controlColor), new System.Drawing.Rectangle(e.Bounds.X, e.Bounds.Y + (e.Bounds.Height - tabTextSize.Height) / 2, e.Bounds.Width - marginWidth, e.Bounds.Height), tabFormat);
+            using (System.Drawing.SolidBrush textBrush = new System.Drawing.SolidBrush(controlColor))
+                e.Graphics.DrawString(tabName, e.Font, textBrush, new System.Drawing.Rectangle(e.Bounds.X, e.Bounds.Y + (e.Bounds.Height - tabTextSize.Height) / 2, e.Bounds.Width - marginWidth, e.Bounds.Height), tabFormat);
+            tabFormat.Dispose();
         }
 
         /// <summary>

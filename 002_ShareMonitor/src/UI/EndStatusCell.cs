@@ -104,9 +104,11 @@ namespace ShareMonitor.UI
             new Rectangle(new Point(cellBounds.X, cellBounds.Y + (cellBounds.Height - textSize.Height) / 2 + 1),
             new Size(cellBounds.Width, textSize.Height)), format);
 
-         if (((string)formattedValue).Equals(Resources.Failed))
+         // Each paint records whether the shown status is Failed, so a status that changes later
+         // stops the failure dialog.
+         m_isFailed = ((string)formattedValue).Equals(Resources.Failed);
+         if (m_isFailed)
          {
-            m_isFailed = true;
             // The icon is a square as tall as the cell, placed right after the measured text: 40
             // px of text in a 22 px row puts it at X + 40, sized 22×22.
             graphics.DrawImage(Resources.AccessFailed_16x16, new Rectangle(cellBounds.X + textSize.Width, cellBounds.Y, cellBounds.Height, cellBounds.Height));

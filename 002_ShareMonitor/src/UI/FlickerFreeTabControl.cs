@@ -17,11 +17,11 @@ namespace ShareMonitor.UI
 
       protected override void OnPaint(PaintEventArgs e)
       {
-         // Raises DrawItem for every tab page whose bounds meet the clip rectangle, always passing
-         // the Selected state, before the base paint runs.
+         // Raises DrawItem for every tab header that meets the clip rectangle, always passing the
+         // Selected state, before the base paint runs.
          for (int i = 0; i < TabCount; i++)
          {
-            Rectangle bounds = TabPages[i].Bounds;
+            Rectangle bounds = GetTabRect(i);
             if (e.ClipRectangle.IntersectsWith(bounds))
             {
                OnDrawItem(new DrawItemEventArgs(e.Graphics, Font, bounds, i, DrawItemState.Selected, ForeColor, BackColor));

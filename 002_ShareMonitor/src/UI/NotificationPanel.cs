@@ -299,6 +299,12 @@ namespace ShareMonitor.UI
                 notification.Time = DateTime.Now;
                 GListBox.GListBoxItem gListBoxItem =
                     new GListBox.GListBoxItem(notification.ShortString, time, notification.IsNotice ? 1 : 0);
+                // A file alert that comes while the network is down is greyed like those before it.
+                if (!m_isNetworkConnect && (AlertType.NoMonitor == type || AlertType.STCWaiting == type || AlertType.NoFile == type
+                    || AlertType.SameUser == type || AlertType.InvalidSlogHeader == type))
+                {
+                    gListBoxItem.IsGray = true;
+                }
                 // New alerts go on top, which matches GListBox highlighting row 0 while nothing is
                 // selected.
                 m_listBox.Items.Insert(0, gListBoxItem);
@@ -537,10 +543,9 @@ namespace ShareMonitor.UI
                 // Whether the string can display
                 if (controlWidth < textWidth)
                 {
-                    // The tooltip text is set only when the tooltip turns on. Moving directly to
-                    // another clipped row keeps the earlier row's text until the pointer passes
-                    // over a row that fits or over empty space.
-                    if (m_toolTipForGListBoxItem.Active == false)
+                    // The tooltip text is set when the tooltip turns on or the pointer reaches
+                    // another clipped row.
+                    if (m_toolTipForGListBoxItem.Active == false || m_toolTipForGListBoxItem.GetToolTip(m_listBox) != gListBoxItem.Text)
                     {
                         m_toolTipForGListBoxItem.Active = true;
                         m_toolTipForGListBoxItem.SetToolTip(m_listBox, gListBoxItem.Text);

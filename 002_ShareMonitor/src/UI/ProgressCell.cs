@@ -151,7 +151,8 @@ namespace ShareMonitor.UI
     /// <summary>
     protected override void Paint(System.Drawing.Graphics graphics, System.Drawing.Rectangle clipBounds, System.Drawing.Rectangle cellBounds, int rowIndex, DataGridViewElementStates cellState, object value, object formattedValue, string errorText, DataGridViewCellStyle cellStyle, DataGridViewAdvancedBorderStyle advancedBorderStyle, DataGridViewPaintParts paintParts)
     {
-      graphics.FillRectangle(new SolidBrush(cellStyle.BackColor), cellBounds);
+      using (SolidBrush backBrush = new SolidBrush(cellStyle.BackColor))
+        graphics.FillRectangle(backBrush, cellBounds);
 
       PaintBorder(graphics, clipBounds, cellBounds, cellStyle, advancedBorderStyle);
 

@@ -75,11 +75,11 @@ namespace ShareMonitor.UI
             foreach (SharingLink sharingLink in revitSharingSet.LinkSet)
             {
                 // Each link adds its matching requests to m_requesList and shows those within the
-                // range. No sort runs here, so rows keep the reverse order in which AddRow
-                // inserted them.
+                // range; the rows are sorted once all links are in.
                 AddRows(sharingLink.RequestSet,
                     sharingLink.UserName);
             }
+            m_dataGridView.Sort(m_dataGridView.Columns[IndexTimeRequested], ListSortDirection.Descending);
 
             // ヘッダーの位置の記号を日付降順に設定
             m_dataGridView.Columns[IndexTimeRequested].
@@ -276,6 +276,7 @@ namespace ShareMonitor.UI
                     HeaderCell.SortGlyphDirection = SortOrder.Descending;
 
                 // 新しいカラムで降順ソート
+                m_IsDescending = true;
                 m_dataGridView.Sort(m_dataGridView.Columns[this.m_sortedColumnIndex],
                     ListSortDirection.Descending);
             }
