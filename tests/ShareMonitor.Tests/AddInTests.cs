@@ -150,6 +150,16 @@ namespace ShareMonitor.Tests
         }
 
         [Fact]
+        public void DocumentsCompareByDocumentOrIdAndKeepTheirPathWithoutACentral()
+        {
+            RevitDoc single = new RevitDoc(new Document { PathName = "/data/Tower.rvt" });
+
+            Assert.Equal("/data/Tower.rvt", single.PathName);
+            Assert.NotEqual(new RevitDoc("1"), new RevitDoc("2"));
+            Assert.Equal(single, new RevitDoc(single.DocumentId));
+        }
+
+        [Fact]
         public void PathsCompareWithoutCase()
         {
             MethodInfo comparePath = typeof(ExternalApplication).GetMethod("ComparePath", BindingFlags.NonPublic | BindingFlags.Instance);

@@ -133,7 +133,8 @@ namespace ShareMonitor.Tests
         {
             Monitor.Performance = new SystemPerformance();
             string dat = Path.GetTempFileName();
-            File.WriteAllText(dat, "DiskSpaceConstants 900000000 0 2\n");
+            // A waiting limit that is not a number is skipped like any other unreadable line.
+            File.WriteAllText(dat, "WAITINGTIMELIMIT soon\nDiskSpaceConstants 900000000 0 2\n");
             new IniFile(dat).ReadFile(new CancellationToken(false));
 
             for (int tick = 0; tick < 6000 / ShareOptions.General.Interval; tick++)
@@ -172,6 +173,38 @@ namespace ShareMonitor.Tests
                 ShareOptions.EditingRequests.IsShowGrantDeny = allowed;
                 active.SetValue(null, true);
             }
+        }
+
+        [Fact]
+        public void NotificationHistoryShowsTheDetailOfTheSelectedAlert()
+        {
+            NotificationHistoryDlg.m_alerts.Add(new Alert("No file", "older") { Type = AlertType.NoFile, Time = DateTime.Now.AddHours(-1) });
+            NotificationHistoryDlg.m_alerts.Add(new Alert("No file", "newer") { Type = AlertType.NoFile, Time = DateTime.Now });
+            try
+            {
+                using (NotificationHistoryDlg history = new NotificationHistoryDlg())
+                {
+                    Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
+                    all = c => c.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(all(child)));
+                    all(history).OfType<GListBox>().Single().SelectedIndex = 1;
+                    Assert.Equal("older", all(history).OfType<RichTextBox>().Single().Text);
+                }
+            }
+            finally
+            {
+                NotificationHistoryDlg.m_alerts.Clear();
+            }
+        }
+
+        private class LaterWaitingCell : STCWaitingCell { }
+
+        [Fact]
+        public void ColumnsTakeSubclassesOfTheirCellsAndCellsCloneWithTheirTag()
+        {
+            new STCWaitingColumn().CellTemplate = new LaterWaitingCell();
+            Assert.Throws<InvalidCastException>(() => new STCWaitingColumn().CellTemplate = new DataGridViewTextBoxCell());
+
+            Assert.Equal("row", ((DataGridViewCell)new TimeSpanCell { Tag = "row" }.Clone()).Tag);
         }
 
         [Fact]
