@@ -79,6 +79,11 @@ namespace ShareMonitor.Tests
             }
         }
 
+        private static System.Collections.Generic.IEnumerable<Control> All(Control parent)
+        {
+            return parent.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(All(child)));
+        }
+
         [Fact]
         public void OptionsAreSavedAndReadBack()
         {
@@ -98,6 +103,13 @@ namespace ShareMonitor.Tests
             Assert.False(ShareOptions.General.IsDisappear);
             Assert.Equal(12, ShareOptions.General.Second);
             Assert.True(ShareOptions.CentralFileAccess.IsShowRLFail);
+
+            // The seconds apply only to balloons that disappear.
+            ShareOptions.General.IsStay = true;
+            using (OptionsDlg options = new OptionsDlg())
+            {
+                Assert.False(All(options).OfType<NumericUpDown>().Single().Enabled);
+            }
         }
 
         [Fact]
@@ -184,16 +196,24 @@ namespace ShareMonitor.Tests
             {
                 using (NotificationHistoryDlg history = new NotificationHistoryDlg())
                 {
-                    Func<Control, System.Collections.Generic.IEnumerable<Control>> all = null;
-                    all = c => c.Controls.Cast<Control>().SelectMany(child => new[] { child }.Concat(all(child)));
-                    all(history).OfType<GListBox>().Single().SelectedIndex = 1;
-                    Assert.Equal("older", all(history).OfType<RichTextBox>().Single().Text);
+                    All(history).OfType<GListBox>().Single().SelectedIndex = 1;
+                    Assert.Equal("older", All(history).OfType<RichTextBox>().Single().Text);
                 }
             }
             finally
             {
                 NotificationHistoryDlg.m_alerts.Clear();
             }
+        }
+
+        [Fact]
+        public void FileAlertThatComesWhileTheNetworkIsDownIsGreyed()
+        {
+            NotificationPanel pane = new NotificationPanel();
+            pane.AddItem(new Alert("Network", "down") { Type = AlertType.DisNetworkNoPage });
+            pane.AddItem(new Alert("No file", "closed") { Type = AlertType.NoFile });
+
+            Assert.True(((GListBox.GListBoxItem)All(pane).OfType<GListBox>().Single().Items[0]).IsGray);
         }
 
         private class LaterWaitingCell : STCWaitingCell { }

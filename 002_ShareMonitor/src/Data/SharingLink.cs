@@ -275,8 +275,9 @@ namespace ShareMonitor.Data
 
         /// <summary>
         /// First read of the slog, run on a background task. Whatever the outcome, including
-        /// cancellation or any other exception, the link ends up initialized with status New, so
-        /// Refresh switches to synchronous reads on its next call.
+        /// cancellation or any other exception, the link ends up initialized with status New (or
+        /// Close, if it was closed meanwhile), so Refresh switches to synchronous reads on its next
+        /// call.
         /// </summary>
         private void ProcessReadingSlog(CancellationToken cancellationToken)
         {

@@ -37,7 +37,7 @@ namespace ShareMonitor.UI
   }
 
   /// <summary>
-  /// Cell that shows a step time. The background and border are painted before base.Paint.
+  /// Cell that shows a step time. The background and border are painted before the time text.
   /// </summary>
   public class StepTimeCell : DataGridViewCell
   {
