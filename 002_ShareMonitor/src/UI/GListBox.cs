@@ -235,8 +235,8 @@ namespace ShareMonitor.UI
             format.Trimming = StringTrimming.EllipsisCharacter;
             Rectangle rect = new Rectangle();
             Rectangle bounds = e.Bounds;
-            // Font, hotbrush and format are created for every row and disposed at the end. Any early
-            // return added after this point must dispose them too.
+            // Font, hotbrush and format are created for every row and disposed at the end. Any
+            // early return added after this point must dispose them too.
             Font font = new Font(e.Font.FontFamily, e.Font.Size, FontStyle.Regular);
             SolidBrush hotbrush = new SolidBrush(Color.FromArgb(171, 198, 249));
             Color color = e.ForeColor;
