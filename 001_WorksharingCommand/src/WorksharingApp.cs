@@ -4,7 +4,6 @@ namespace WorksharingCommand
     using Autodesk.Revit.Attributes;
     using Autodesk.Revit.UI;
     using Autodesk.Revit.UI.Events;
-    using Autodesk.Revit.ApplicationServices;
 
     /// <summary>
     /// Implements the IExternalApplication interface
@@ -23,8 +22,6 @@ namespace WorksharingCommand
         /// </summary>
         public Result OnStartup(UIControlledApplication uiApplication)
         {
-            // Unused local; binding is done through uiApplication.
-            ControlledApplication app = uiApplication.ControlledApplication;
             try
             {
                 // Find the Worksharing command
