@@ -49,7 +49,7 @@ namespace ShareMonitor
                     // is only logged and the default culture stays.
                     if (0 != args.Length)
                     {
-                        string culture = args[0] as string;
+                        string culture = args[0];
                         try
                         {
                             CultureInfo cul = new CultureInfo(culture);

@@ -307,7 +307,7 @@ namespace ShareMonitor.UI
 
             for (int i = 0; i < m_tabPageInfoList.Count; ++i)
             {
-                TabPageInfo tabPageInfo = (TabPageInfo)m_tabPageInfoList[i];
+                TabPageInfo tabPageInfo = m_tabPageInfoList[i];
 
                 if (tabPageInfo.Link.ID == link.ID)
                 {
@@ -1163,17 +1163,17 @@ namespace ShareMonitor.UI
             bool isRedraw = false;
             for (int i = 0; i < m_tabPageInfoList.Count; i++)
             {
-                if (link.ID == ((TabPageInfo)m_tabPageInfoList[i]).Link.ID)
+                if (link.ID == m_tabPageInfoList[i].Link.ID)
                 {
-                    if (m_tabControl.SelectedTab == ((TabPageInfo)m_tabPageInfoList[i]).TabPage)
+                    if (m_tabControl.SelectedTab == m_tabPageInfoList[i].TabPage)
                     {
-                        pageInfo = (TabPageInfo)m_tabPageInfoList[i];
+                        pageInfo = m_tabPageInfoList[i];
                     }
 
-                    if ((link.IsOutDated && !((TabPageInfo)m_tabPageInfoList[i]).IsDrew)
-                        || (!link.IsOutDated && ((TabPageInfo)m_tabPageInfoList[i]).IsDrew))
+                    if ((link.IsOutDated && !m_tabPageInfoList[i].IsDrew)
+                        || (!link.IsOutDated && m_tabPageInfoList[i].IsDrew))
                     {
-                        ((TabPageInfo)m_tabPageInfoList[i]).IsOutDated = link.IsOutDated;
+                        m_tabPageInfoList[i].IsOutDated = link.IsOutDated;
                         isRedraw = true;
                     }
                 }
@@ -1520,9 +1520,9 @@ namespace ShareMonitor.UI
 
             for (int i = 0; i < m_tabPageInfoList.Count; ++i)
             {
-                if (m_tabControl.TabPages[e.Index] == ((TabPageInfo)m_tabPageInfoList[i]).TabPage)
+                if (m_tabControl.TabPages[e.Index] == m_tabPageInfoList[i].TabPage)
                 {
-                    pageInfo = (TabPageInfo)m_tabPageInfoList[i];
+                    pageInfo = m_tabPageInfoList[i];
                     break;
                 }
             }
@@ -1560,7 +1560,7 @@ namespace ShareMonitor.UI
             }
 
             string tabName = m_tabControl.TabPages[e.Index].Text;
-            System.Drawing.StringFormat tabFormat = new System.Drawing.StringFormat((System.Drawing.StringFormatFlags)System.Drawing.StringFormatFlags.NoWrap);
+            System.Drawing.StringFormat tabFormat = new System.Drawing.StringFormat(System.Drawing.StringFormatFlags.NoWrap);
             tabFormat.Trimming = System.Drawing.StringTrimming.EllipsisCharacter;
             DrawingSize tabTextSize = DataGridViewCell.MeasureTextSize(e.Graphics, tabName, e.Font, TextFormatFlags.Default);
 
