@@ -1319,7 +1319,7 @@ namespace ShareMonitor.Data
             ArrayList records = new ArrayList();
             records.Add(record);
 
-            bool result = m_slogFile.WriteFile(records);
+            m_slogFile.WriteFile(records);
         }
 
         public override bool Equals(object destination)

@@ -405,8 +405,6 @@ namespace ShareMonitor.Files
                 + @"( (?<agaId>[a-fA-F\d]{8}-(?:[a-fA-F\d]{4}-){3}[a-fA-F\d]{12}) \n)* ""(?<user>.+)""\n)";
             Regex re = new Regex(str);
             MatchCollection match = re.Matches(m_requestStr);
-            int count = match.Count;
-            int requestCount = num;
             Dictionary<Guid, Request> dicRequest = new Dictionary<Guid, Request>();
             foreach (Match mm in match)
             {
@@ -572,7 +570,6 @@ namespace ShareMonitor.Files
             else if(monitor.Match(str[currentLine]).Success)
             {
                 string uId = monitor.Match(str[currentLine]).Groups["Id"].Value;
-                string mName = monitor.Match(str[currentLine]).Groups["MName"].Value;
                 string tag = monitor.Match(str[currentLine]).Groups["Tag"].Value;
                 bool isOpen = false;
                 // ">" opens a monitor and "<" closes it.
@@ -659,7 +656,6 @@ namespace ShareMonitor.Files
             else if (saveAsLocalError.Match(str[currentLine]).Success)
             {
                 string uId = saveAsLocalError.Match(str[currentLine]).Groups["Id"].Value;
-                string errorType = saveAsLocalError.Match(str[currentLine]).Groups["ErrorType"].Value;
                 if (m_headDic.ContainsKey(uId))
                 {
                     // Puts back the values saved by the last SaveAsLocal; with no earlier

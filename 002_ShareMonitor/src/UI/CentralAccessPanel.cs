@@ -878,8 +878,6 @@ namespace ShareMonitor.UI
             // the grid are left in place.
             for (int i = m_dataGridView.Controls.Count - 1; i >= 2; i--)
             {
-                Type type = m_dataGridView.Controls[i].GetType();
-
                 if (typeof(ProgressControl) == m_dataGridView.Controls[i].GetType())
                 {
                     m_dataGridView.Controls.RemoveAt(i);
@@ -2015,7 +2013,6 @@ namespace ShareMonitor.UI
 
             for (int i = m_dataGridView.Controls.Count - 1; i >= 0; i--)
             {
-                Type type = m_dataGridView.Controls[i].GetType();
                 if (typeof(ProgressControl) == m_dataGridView.Controls[i].GetType())
                 {
                     m_dataGridView.Controls.RemoveAt(i);

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using System.ComponentModel;
 using System.Collections;
 using System.Windows.Forms;
@@ -204,9 +203,6 @@ namespace ShareMonitor.UI
 
             // rowCount
             int rowCount = dataGridViewHistory.Rows.Count;
-
-            // text encoding
-            UnicodeEncoding textEncoding = new UnicodeEncoding();
 
             // ask for file name
             string fileName = string.Empty;
