@@ -787,7 +787,7 @@ namespace ShareMonitor.UI
                 m_notificationPanel.CollapsedHeight + m_splitContainerTotal.SplitterWidth + m_splitContainerDownTwo.SplitterWidth;
         }
 
-        private void Form1_ResizeBegin(object sender, EventArgs e)
+        private void MainForm_ResizeBegin(object sender, EventArgs e)
         {
             // Ignored while a resize is already in progress.
             if (m_formResizeStatue != FormResizeStatus.None)
@@ -806,7 +806,7 @@ namespace ShareMonitor.UI
             m_notificationPanel.UpdateCachedExpandedHeight();
         }
 
-        private void Form1_ResizeEnd(object sender, EventArgs e)
+        private void MainForm_ResizeEnd(object sender, EventArgs e)
         {
             if (FormResizeStatus.Ending == m_formResizeStatue)
             {
@@ -839,7 +839,7 @@ namespace ShareMonitor.UI
             m_formResizeStatue = FormResizeStatus.None;
             this.ResumeLayout();
 
-            // The FixedPanel values recorded in Form1_ResizeBegin are restored only after the
+            // The FixedPanel values recorded in MainForm_ResizeBegin are restored only after the
             // final layout.
             this.m_splitContainerTotal.FixedPanel = m_splitContainer1FixedPanelBuffer;
             this.m_splitContainerDownTwo.FixedPanel = m_splitContainer2FixedPanelBuffer;
@@ -1254,10 +1254,10 @@ namespace ShareMonitor.UI
             this.MaximizeBox = false;
             this.Name = "MainForm";
             this.Deactivate += new System.EventHandler(this.MainForm_Deactivate);
-            this.ResizeBegin += new System.EventHandler(this.Form1_ResizeBegin);
+            this.ResizeBegin += new System.EventHandler(this.MainForm_ResizeBegin);
             this.Activated += new System.EventHandler(this.MainForm_Activated);
             this.FormClosing += new System.Windows.Forms.FormClosingEventHandler(this.MainForm_FormClosing);
-            this.ResizeEnd += new System.EventHandler(this.Form1_ResizeEnd);
+            this.ResizeEnd += new System.EventHandler(this.MainForm_ResizeEnd);
             this.Load += new System.EventHandler(this.MainForm_Load);
             this.m_splitContainerTotal.Panel1.ResumeLayout(false);
             this.m_splitContainerTotal.Panel2.ResumeLayout(false);

@@ -268,15 +268,15 @@ namespace ShareMonitor.UI
         /// <summary>
         /// 绘制指定值
         /// </summary>
-        /// <param name="Value1">下载流量</param>
-        /// <param name="Value2">上传流量</param>
-        public void ShowCurve(float Value1, float Value2)
+        /// <param name="newValueDownload">下载流量</param>
+        /// <param name="newValueUpload">上传流量</param>
+        public void ShowCurve(float newValueDownload, float newValueUpload)
         {
             // Any exception from storing or drawing a reading is swallowed, so that reading is
             // dropped without notice.
             try
             {
-                AddNewValue(Value1, Value2);
+                AddNewValue(newValueDownload, newValueUpload);
                 ShowCurve();
             }
             catch (Exception)
