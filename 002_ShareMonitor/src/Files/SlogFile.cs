@@ -507,7 +507,7 @@ namespace ShareMonitor.Files
                     else
                         head.Server = server;
                         
-                    string localStr = LineAt(str, currentLine + 7);
+                    string localStr = LineAt(str, currentLine + LineOffset);
                     Regex local = new Regex(m_localPath);
                     Regex timer = new Regex(m_timer);
                     Regex localBias = new Regex(m_localTimeBias);
