@@ -78,19 +78,19 @@ namespace ShareMonitor.UI
             m_cachedMinFrameHeight = this.GetFrameMinimumHeight();
 
             m_splitContainerTotal.MinimumHeightChanging += new EventHandler<HeightChangeEventArgs>(
-                this.splitContainer1_MinimumHeightChanging);
+                this.m_splitContainerTotal_MinimumHeightChanging);
             m_splitContainerTotal.MinimumHeightChanged += new EventHandler<HeightChangeEventArgs>(
-                this.splitContainer1_MinimumHeightChanged);
-            m_centralAccessPanel.Collapsed += new EventHandler<CollapseEventArgs>(this.collapsibleControl1_Collapsed);
-            m_requestPanel.Collapsed += new EventHandler<CollapseEventArgs>(this.collapsibleControl2_Collapsed);
-            m_notificationPanel.Collapsed += new EventHandler<CollapseEventArgs>(this.collapsibleControl3_Collapsed);
+                this.m_splitContainerTotal_MinimumHeightChanged);
+            m_centralAccessPanel.Collapsed += new EventHandler<CollapseEventArgs>(this.m_centralAccessPanel_Collapsed);
+            m_requestPanel.Collapsed += new EventHandler<CollapseEventArgs>(this.m_requestPanel_Collapsed);
+            m_notificationPanel.Collapsed += new EventHandler<CollapseEventArgs>(this.m_notificationPanel_Collapsed);
 
-            m_splitContainerTotal.SplitBeginHandler += new EventHandler(this.splitContainer1_SplitBeginHandler);
-            m_splitContainerTotal.SplitEndHandler += new EventHandler(this.splitContainer1_SplitEndHandler);
+            m_splitContainerTotal.SplitBeginHandler += new EventHandler(this.m_splitContainerTotal_SplitBeginHandler);
+            m_splitContainerTotal.SplitEndHandler += new EventHandler(this.m_splitContainerTotal_SplitEndHandler);
             m_splitContainerDownTwo.SplitBeginHandler += new EventHandler(m_splitContainerDownTwo_SplitBeginHandler);
             m_splitContainerDownTwo.SplitEndHandler += new EventHandler(m_splitContainerDownTwo_SplitEndHandler);
 
-            m_splitContainerTotal.Collapsed += new EventHandler<CollapseEventArgs>(this.splitContainer1_Collapsed);
+            m_splitContainerTotal.Collapsed += new EventHandler<CollapseEventArgs>(this.m_splitContainerTotal_Collapsed);
             m_splitContainerDownTwo.Collapsed += new EventHandler<CollapseEventArgs>(this.m_splitContainerDownTwo_Collapsed);
 
             this.m_splitContainerTotal.UpdateContainedControls();
@@ -595,7 +595,7 @@ namespace ShareMonitor.UI
             }
         }
 
-        private void splitContainer1_Collapsed(object sender, CollapseEventArgs e)
+        private void m_splitContainerTotal_Collapsed(object sender, CollapseEventArgs e)
         {
             if (e.ToCollapse)
             {
@@ -615,10 +615,10 @@ namespace ShareMonitor.UI
             UpdateHeight();
         }
 
-        private void splitContainer1_SplitBeginHandler(object sender, EventArgs e)
+        private void m_splitContainerTotal_SplitBeginHandler(object sender, EventArgs e)
         {
             // Collapse and expand requests are held during the drag and applied in
-            // splitContainer1_SplitEndHandler.
+            // m_splitContainerTotal_SplitEndHandler.
             DelayCollapseExpand(true);
 
             m_splitContainer1SplitterMoving = true;
@@ -656,7 +656,7 @@ namespace ShareMonitor.UI
             }
         }
 
-        private void splitContainer1_SplitEndHandler(object sender, EventArgs e)
+        private void m_splitContainerTotal_SplitEndHandler(object sender, EventArgs e)
         {
             this.m_splitContainerTotal.FixedPanel = m_splitContainer1FixedPanelBuffer;
             this.m_splitContainerDownTwo.FixedPanel = m_splitContainer2FixedPanelBuffer;
@@ -690,14 +690,14 @@ namespace ShareMonitor.UI
             }
         }
 
-        private void collapsibleControl1_Collapsed(object sender, CollapseEventArgs e)
+        private void m_centralAccessPanel_Collapsed(object sender, CollapseEventArgs e)
         {
             this.UpdateHeight(e.FutureHeight, this.m_requestPanel.Height, this.m_notificationPanel.Height);
 
             this.m_centralAccessPanel.Height = e.FutureHeight;
         }
 
-        private void collapsibleControl2_Collapsed(object sender, CollapseEventArgs e)
+        private void m_requestPanel_Collapsed(object sender, CollapseEventArgs e)
         {
             m_splitContainerTotal.FixedPanel = FixedPanel.Panel1;
             m_splitContainerDownTwo.FixedPanel = FixedPanel.Panel2;
@@ -714,7 +714,7 @@ namespace ShareMonitor.UI
             this.UpdateHeight(m_centralAccessPanel.Height, e.FutureHeight, notificationSize);
         }
 
-        private void collapsibleControl3_Collapsed(object sender, CollapseEventArgs e)
+        private void m_notificationPanel_Collapsed(object sender, CollapseEventArgs e)
         {
             m_splitContainerTotal.FixedPanel = FixedPanel.Panel1;
             m_splitContainerDownTwo.FixedPanel = FixedPanel.Panel1;
@@ -757,15 +757,15 @@ namespace ShareMonitor.UI
             return this.GetHeight(this.m_centralAccessPanel.Height, this.m_requestPanel.Height, this.m_notificationPanel.Height);
         }
 
-        private void splitContainer1_MinimumHeightChanging(object sender, HeightChangeEventArgs e)
+        private void m_splitContainerTotal_MinimumHeightChanging(object sender, HeightChangeEventArgs e)
         {
             // The maximum is cleared so a raised minimum height does not collide with a maximum
-            // pinned by splitContainer1_Collapsed.
+            // pinned by m_splitContainerTotal_Collapsed.
             this.MinimumSize = new Size(this.MinimumSize.Width, m_cachedMinFrameHeight + e.ChangedSize);
             this.MaximumSize = new System.Drawing.Size(0, 0);
         }
 
-        private void splitContainer1_MinimumHeightChanged(object sender, HeightChangeEventArgs e)
+        private void m_splitContainerTotal_MinimumHeightChanged(object sender, HeightChangeEventArgs e)
         {
             // Once the change is complete, the minimum becomes the frame height plus the
             // container's own minimum.
