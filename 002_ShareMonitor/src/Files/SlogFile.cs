@@ -248,7 +248,7 @@ namespace ShareMonitor.Files
                 // case nothing is stored.
                 if (string.Empty != uId)
                 {
-                    if (m_headDic.ContainsKey(uId) && !type.Contains(("CFV")))
+                    if (m_headDic.ContainsKey(uId) && !type.Contains("CFV"))
                         m_headDic[uId].FileVersion = versionNum;
                     return true;
                 }
