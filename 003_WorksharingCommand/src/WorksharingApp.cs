@@ -3,7 +3,6 @@ using System.IO;
 using Autodesk.Revit.UI;
 using Autodesk.Revit.DB;
 using Autodesk.Revit.Attributes;
-using Autodesk.Revit.ApplicationServices;
 
 
 namespace WorksharingCommand
@@ -20,9 +19,6 @@ namespace WorksharingCommand
 
         public Result OnStartup(UIControlledApplication uiApplication)
         {
-            // Get Revit application.
-            ControlledApplication app = uiApplication.ControlledApplication;
-
             // Any failure while building the ribbon is shown to the user once. Startup still
             // succeeds so the host keeps loading.
             try
