@@ -18,7 +18,7 @@ namespace WorkSharingLib
         /// The id is the same system-wide for the same string, so a broadcast of this message from
         /// the monitor reaches this window.
         /// </summary>
-        private int m_monitorStar = RegisterWindowMessage("JALRANIX_WSM_MONITOR_START");
+        private int m_monitorStart = RegisterWindowMessage("JALRANIX_WSM_MONITOR_START");
         private System.ComponentModel.IContainer components;
         [DllImport("User32")]
         public static extern int RegisterWindowMessage(string lpString);
@@ -40,7 +40,7 @@ namespace WorkSharingLib
         {
             // Messages the form does not handle fall through to here. The base call still runs so
             // default processing is kept.
-            if (m.Msg == m_monitorStar && SendMessageHandle != null)
+            if (m.Msg == m_monitorStart && SendMessageHandle != null)
             {
                 SendMessageHandle(true);
             }
