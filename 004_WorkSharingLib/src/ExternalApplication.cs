@@ -364,11 +364,11 @@ namespace WorkSharingLib
         private void SendMessageToMonitor(bool isAdd, LinkInfo linkInfo)
         {
             
-            int intPtr;
+            int hWnd;
             //使用FindWindow根据窗体标题查找相应的窗体句柄
-            intPtr =FindWindow(null, "Worksharing Monitor for Autodesk Revit 2027");
+            hWnd =FindWindow(null, "Worksharing Monitor for Autodesk Revit 2027");
             // Nothing is sent while no window with this exact title exists.
-            if (intPtr != 0)
+            if (hWnd != 0)
             {
                 // linkInfo is a copy, so the stored entry keeps m_status true.
                 linkInfo.m_status = isAdd;
@@ -386,7 +386,7 @@ namespace WorkSharingLib
 
                 Marshal.StructureToPtr(linkInfo, structPointer, true);
                 cds.lpData = structPointer;
-                SendMessage(intPtr, WM_COPYDATA, 0, ref cds);
+                SendMessage(hWnd, WM_COPYDATA, 0, ref cds);
                 gch.Free();
             }
         }
@@ -554,7 +554,7 @@ namespace WorkSharingLib
                 }
             }
             Marshal.FreeHGlobal(buffer);
-            result = WNetCloseEnum(handle);
+            WNetCloseEnum(handle);
             return remoteName;
         }
     
