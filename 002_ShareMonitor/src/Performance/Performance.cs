@@ -428,7 +428,7 @@ namespace ShareMonitor.Performance
             {
                 PerformanceCounterCategory networkCategory = new PerformanceCounterCategory("Network Interface");
 
-                bool isFount = false;
+                bool isFound = false;
                 // Counter instance names are matched against the adapter description, ignoring
                 // case; instance names carry "[", "]" and "_" where the description has "(", ")",
                 // "#", "/" or "\".
@@ -439,12 +439,12 @@ namespace ShareMonitor.Performance
                     {
                         m_dlCounter = new PerformanceCounter("Network Interface", "Bytes Received/sec", instanceName);
                         m_ulCounter = new PerformanceCounter("Network Interface", "Bytes Sent/sec", instanceName);
-                        isFount = true;
+                        isFound = true;
                         break;
                     }
                 }
 
-                if (!isFount)
+                if (!isFound)
                 {
                     // If there is no match, the first instance that is not the loopback one is
                     // used.

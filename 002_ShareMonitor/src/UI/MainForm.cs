@@ -675,7 +675,7 @@ namespace ShareMonitor.UI
             base.OnSizeChanged(e);
             // When draging splitter, the SplitContainer will compulsory adjust the height of its Panel2.
             // This section of codes prevent the abnormal GUI behavior.
-            if (m_splitContainer1SplitterMoving && (FormResizeStatus.None == m_formResizeStatue))
+            if (m_splitContainer1SplitterMoving && (FormResizeStatus.None == m_formResizeStatus))
             {
                 // Example: cached height 600 and the form grows to 620 during a drag, so both the
                 // notification pane and the form lose 20. Setting Height re-enters this method,
@@ -790,7 +790,7 @@ namespace ShareMonitor.UI
         private void MainForm_ResizeBegin(object sender, EventArgs e)
         {
             // Ignored while a resize is already in progress.
-            if (m_formResizeStatue != FormResizeStatus.None)
+            if (m_formResizeStatus != FormResizeStatus.None)
             {
                 return;
             }
@@ -801,14 +801,14 @@ namespace ShareMonitor.UI
 
             m_cachedHeightForOnResize = this.Height;
             // Beginning enables UpdateLayoutIfResizeQuickly in OnResize.
-            m_formResizeStatue = FormResizeStatus.Beginning;
+            m_formResizeStatus = FormResizeStatus.Beginning;
             m_splitContainerTotal.IsParentFormResizing = true;
             m_notificationPanel.UpdateCachedExpandedHeight();
         }
 
         private void MainForm_ResizeEnd(object sender, EventArgs e)
         {
-            if (FormResizeStatus.Ending == m_formResizeStatue)
+            if (FormResizeStatus.Ending == m_formResizeStatus)
             {
                 return;
             }
@@ -817,7 +817,7 @@ namespace ShareMonitor.UI
 
             // The status goes back to None before ResumeLayout, so the layout pass on resume does
             // not run UpdateLayoutIfResizeQuickly.
-            m_formResizeStatue = FormResizeStatus.Ending;
+            m_formResizeStatus = FormResizeStatus.Ending;
             m_splitContainerTotal.IsParentFormResizing = false;
             m_centralAccessPanel.UpdateCachedExpandedHeight();
             m_requestPanel.UpdateCachedExpandedHeight();
@@ -836,7 +836,7 @@ namespace ShareMonitor.UI
             this.UpdateSplitContainer1Height();
             this.UpdateSplitContainer2Height();
             this.UpdateHeight(this.m_centralAccessPanel.Height, this.m_requestPanel.Height, this.m_notificationPanel.Height);
-            m_formResizeStatue = FormResizeStatus.None;
+            m_formResizeStatus = FormResizeStatus.None;
             this.ResumeLayout();
 
             // The FixedPanel values recorded in MainForm_ResizeBegin are restored only after the
@@ -867,7 +867,7 @@ namespace ShareMonitor.UI
         {
             try
             {
-                if (FormResizeStatus.None == m_formResizeStatue)
+                if (FormResizeStatus.None == m_formResizeStatus)
                 {
                     return;
                 }
@@ -1310,7 +1310,7 @@ namespace ShareMonitor.UI
         /// <summary>
         /// Cycles None, Beginning, Ending, None across one frame resize.
         /// </summary>
-        FormResizeStatus m_formResizeStatue = FormResizeStatus.None;
+        FormResizeStatus m_formResizeStatus = FormResizeStatus.None;
         int m_cachedHeightForOnResize;
         bool m_cachedIsMinimized;
         bool m_finishedInit = false;
